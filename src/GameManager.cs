@@ -11,7 +11,6 @@
 using UnityEngine;
 using System;
 using System.Xml.Serialization;
-using P31;
 
 public class GameManager : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Com.Syrolor.P31.Main;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using GalmeLorPluginManager;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -171,13 +171,29 @@ namespace UnityEngine
         internal void Complete() { isDone = true; progress = 1f; completed?.Invoke(this); }
     }
 
-    /// <summary>Art and clips are not shipped: Resources.Load answers a blank placeholder asset named after the path.</summary>
+    public class TextAsset : Object
+    {
+        public string text { get; internal set; } = "";
+        public byte[] bytes => Encoding.UTF8.GetBytes(text);
+    }
+
+    /// <summary>
+    /// Resources: a TextAsset is read from the Resources folder beside the program (copied there from
+    /// src/Resources), as path plus .txt, .json, .xml or .csv. Art and clips are not shipped: any
+    /// other asset is a blank placeholder named after the path.
+    /// </summary>
     public static class Resources
     {
+        public static string Folder => Path.Combine(AppContext.BaseDirectory, "Resources");
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
         public static Object Load(string path) => Load(path, typeof(AudioClip));
         public static Object Load(string path, Type type)
         {
+            if (type == typeof(TextAsset))
+            {
+                var file = new[] { ".txt", ".json", ".xml", ".csv" }.Select(e => Path.Combine(Folder, path + e)).FirstOrDefault(File.Exists);
+                return file == null ? null : new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) };
+            }
             var o = (Object)Activator.CreateInstance(type, true);
             o.name = Path.GetFileName(path);
             return o;
@@ -225,7 +241,8 @@ namespace UnityEngine
             this.url = url;
             if (url.StartsWith("file://"))
             {
-                var path = Uri.UnescapeDataString(url.Substring("file://".Length));
+                // A relative file URL is read beside the program (the stand-ins' data files are copied there).
+                var path = Path.Combine(AppContext.BaseDirectory, Uri.UnescapeDataString(url.Substring("file://".Length)));
                 if (File.Exists(path)) bytes = File.ReadAllBytes(path); else error = "Couldn't open file " + path;
                 return;
             }
