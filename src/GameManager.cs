@@ -913,7 +913,7 @@ public class GameManager : MonoBehaviour
 		// Real-time wait, so it completes while timeScale is 0.
 		yield return new WaitForSecondsRealtime(delay);
 		
-		BoardManager.Instance.boards[(int)BoardManager.Board.tutorialControllSwipeLeftRightGuide].Show();
+		BoardManager.Instance.boards[(int)BoardManager.Board.tutorial].Show();
 		
 		BoardManager.Instance.blockBackButton = false;
 	}
@@ -1038,7 +1038,7 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	System.Collections.IEnumerator ShowEnergyTutorialPopup()
 	{
-		BoardManager.Instance.boards[(int)BoardManager.Board.tutorialEnergy].HideControls();
+		BoardManager.Instance.boards[(int)BoardManager.Board.energyTutorial].HideControls();
 		yield return new WaitForSecondsRealtime(1.2f);
 		energyTutorialController.Show();
 	}

@@ -124,7 +124,7 @@ public class LevelSelectBoardController : MonoBehaviour
 
     void HandleOnBoardShow(BoardManager.Board board)
     {
-        if (board == BoardManager.Board.levels)
+        if (board == BoardManager.Board.levelSelect)
         {
             CMPInfocCalls.InterfaceClickLevels();
             Show();
@@ -148,7 +148,7 @@ public class LevelSelectBoardController : MonoBehaviour
             if (PluginsBinding.Instance.galmelorDebug)
                 Debug.Log("[GalmeLor] HiddingVideoButtonFix ::: canShow = " + canShow + ", currentBoard = " + BoardManager.Instance.currentBoard + ", t = " + Time.time);
 
-        } while (BoardManager.Instance.currentBoard == BoardManager.Board.levels && !canShow);
+        } while (BoardManager.Instance.currentBoard == BoardManager.Board.levelSelect && !canShow);
         RefreshLevels();
     }
 

@@ -150,11 +150,11 @@ public class RedeemCodePanel : MonoBehaviour
             // The perfect-combo flag stays set once earned and is also set when the transferred
             // combo equals the level's maxCombo.
             var perfectCombo = gameDataManager.IsLevelPerfectCombo(levelId);
-            gameDataManager.SetIntPerLevelPrefs(GameDataManager.PrefsType.isMaxCombo, levelId,
+            gameDataManager.SetIntPerLevelPrefs(GameDataManager.PrefsType.isPerfectCombo, levelId,
                 perfectCombo || data.combo[levelId] == levelInfo.maxCombo ? 1 : 0);
 
             perfectCombo = gameDataManager.IsLevelPerfectCombo(levelId, true);
-            gameDataManager.SetIntPerLevelPrefs(GameDataManager.PrefsType.isMaxCombo_darkMode, levelId,
+            gameDataManager.SetIntPerLevelPrefs(GameDataManager.PrefsType.isPerfectComboExtreme, levelId,
                 perfectCombo || data.comboDarkMode[levelId] == levelInfo.maxCombo ? 1 : 0);
 
             var storedNotes = gameDataManager.GetLevelCrowns(levelId);

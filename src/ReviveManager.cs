@@ -159,7 +159,7 @@ public class ReviveManager : MonoBehaviour
             GameDataManager.SetString(GameDataManager.PrefsType.lastReviveDailyBonusDateString, string.Empty);
         }
 
-        if (!pause && canShowReminder && CheckIfNeedToShowDailyBonus() && BoardManager.Instance.currentBoard == BoardManager.Board.game)
+        if (!pause && canShowReminder && CheckIfNeedToShowDailyBonus() && BoardManager.Instance.currentBoard == BoardManager.Board.gameplay)
         {
             ShowDailyBonusRevive();
         }

@@ -36,9 +36,9 @@ namespace UnityEngine
     public static class Debug
     {
         public static bool isDebugBuild => false;
-        public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
-        public static void LogError(object message) => Console.WriteLine("Error: " + message);
+        public static void Log(object message) => System.Console.WriteLine(message);
+        public static void LogWarning(object message) => System.Console.WriteLine("Warning: " + message);
+        public static void LogError(object message) => System.Console.WriteLine("Error: " + message);
     }
 
     /// <summary>PlayerPrefs persisted to playerprefs.json in the folder named by GAME_DATA_DIR (default: ./data).</summary>
@@ -92,8 +92,8 @@ namespace UnityEngine
         public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
         public static int targetFrameRate { get; set; } = -1;
         public static string persistentDataPath => PlayerPrefs.DataFolder;
-        public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
-        public static void Quit() { Console.WriteLine("Application.Quit"); Engine.QuitRequested = true; }
+        public static void OpenURL(string url) => System.Console.WriteLine("OpenURL: " + url);
+        public static void Quit() { System.Console.WriteLine("Application.Quit"); Engine.QuitRequested = true; }
     }
 
     public static class Screen

@@ -42,7 +42,7 @@ namespace UnityEngine
         {
             foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             objects.Clear(); routines.Clear(); later.Clear(); invocations.Clear(); destroyQueue.Clear(); pendingSceneWork.Clear();
-            inputQueue.Clear(); loadedScenes.Clear(); Exceptions.Clear(); builders.Clear();
+            inputQueue.Clear(); loadedScenes.Clear(); Exceptions.Clear(); builders.Clear(); touching.Clear();
             input = new InputFrame();
             buildingScene = null; buildDepth = 0; QuitRequested = false;
             Time.Reset();
@@ -209,6 +209,7 @@ namespace UnityEngine
             var behaviours = AllObjects().SelectMany(g => g.components).OfType<Behaviour>().ToList();
             foreach (var b in behaviours)
                 if (!b.started && b.awoken && !b.destroyed && b.isActiveAndEnabled) { b.started = true; Send(b, "Start"); }
+            Triggers();
             foreach (var b in behaviours)
                 if (b.started && !b.destroyed && b.isActiveAndEnabled) Send(b, "Update");
             RunInvocations();
@@ -223,6 +224,28 @@ namespace UnityEngine
             foreach (var w in work) w();
             PlayerPrefs.Flush();
         }
+
+        static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+        /// <summary>Physics as far as the game needs it: when a trigger collider starts to overlap another, one of them on a
+        /// Rigidbody, both objects get OnTriggerEnter.</summary>
+        static void Triggers()
+        {
+            var colliders = FindObjects(typeof(Collider)).Cast<Collider>().Where(c => c.enabled).ToList();
+            var now = new HashSet<(Collider, Collider)>();
+            foreach (var a in colliders.Where(c => c.isTrigger))
+                foreach (var b in colliders.Where(b => b != a && Overlap(a.worldBounds, b.worldBounds)
+                    && (a.GetComponentInParent<Rigidbody>() != null || b.GetComponentInParent<Rigidbody>() != null)))
+                    if (now.Add((a, b)) && !touching.Contains((a, b)))
+                        foreach (var (self, other) in new[] { (a, b), (b, a) })
+                            foreach (var mb in self.gameObject.GetComponents<MonoBehaviour>())
+                                if (mb.awoken && !mb.destroyed) Send(mb, "OnTriggerEnter", other);
+            touching = now;
+        }
+
+        static bool Overlap(Bounds a, Bounds b) =>
+            Math.Abs(a.center.x - b.center.x) * 2 <= a.size.x + b.size.x && Math.Abs(a.center.y - b.center.y) * 2 <= a.size.y + b.size.y
+            && Math.Abs(a.center.z - b.center.z) * 2 <= a.size.z + b.size.z;
 
         /// <summary>For the stand-ins of outside services: answers that arrive after some real (unscaled) seconds, at the end of a frame.</summary>
         public static void Later(float seconds, Action action) => later.Add((Time.unscaledTime + seconds, action));

@@ -136,6 +136,14 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
     }
     public class MeshRenderer : Renderer { }
+
+    /// <summary>Nothing is drawn: Emit counts the particles it was asked for (Unity's startColor is a Color32).</summary>
+    public class ParticleSystem : Component
+    {
+        public struct EmitParams { public Vector3 position { get; set; } public Color startColor { get; set; } public bool applyShapeToPosition { get; set; } }
+        public int particleCount { get; private set; }
+        public void Emit(EmitParams emitParams, int count) => particleCount += count;
+    }
     public class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
@@ -148,8 +156,21 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
     }
 
-    public class Collider : Component { public bool enabled { get; set; } = true; }
-    public class BoxCollider : Collider { public Vector3 size { get; set; } = Vector3.one; public Vector3 center { get; set; } }
+    /// <summary>Physics is plain but for triggers: the engine sends OnTriggerEnter when a trigger's box starts to overlap
+    /// another collider's (rotation aside), one of the two being on a Rigidbody.</summary>
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+        internal virtual Bounds worldBounds => new Bounds(transform.position, Vector3.zero);
+    }
+    public class BoxCollider : Collider
+    {
+        public Vector3 size { get; set; } = Vector3.one;
+        public Vector3 center { get; set; }
+        internal override Bounds worldBounds => new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale));
+    }
+    public class Rigidbody : Component { public bool isKinematic { get; set; } }
 
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
 
@@ -277,6 +298,8 @@ namespace UnityEngine
         public int channels { get; set; } = 2;
     }
 
+    public enum FFTWindow { Rectangular, Triangle, Hamming, Hanning, Blackman, BlackmanHarris }
+
     public static class AudioListener
     {
         public static float volume { get; set; } = 1f;
@@ -306,6 +329,8 @@ namespace UnityEngine
         public void UnPause() => paused = false;
         public void PlayOneShot(AudioClip c) => lastOneShot = c;
         public void PlayOneShot(AudioClip c, float volumeScale) => lastOneShot = c;
+        /// <summary>Nothing is heard, so the spectrum is silence.</summary>
+        public void GetSpectrumData(float[] samples, int channel, FFTWindow window) => Array.Clear(samples, 0, samples.Length);
 
         void Update()
         {

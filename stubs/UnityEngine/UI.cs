@@ -65,7 +65,8 @@ namespace UnityEngine.UI
         public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite { get; set; }
         public Sprite overrideSprite { get => sprite; set => sprite = value; }
-        public float fillAmount { get; set; } = 1f;
+        float _fillAmount = 1f;
+        public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
         public Type type { get; set; }
         public bool preserveAspect { get; set; }
         public bool fillClockwise { get; set; } = true;

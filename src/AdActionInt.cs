@@ -1,0 +1,2 @@
+// Callback of a plugin manager event that carries one int.
+public delegate void AdActionInt(int i);

@@ -1,0 +1,2 @@
+// Callback of a plugin manager event that carries one string.
+public delegate void AdActionString(string s);

@@ -1,0 +1,4 @@
+// HTTP method of a Facebook graph request.
+public enum HTTPMethod
+{
+}

@@ -1,0 +1,4 @@
+// The plugin manager of a platform (PlatformPluginManager and its platform classes).
+public interface IPlatformPluginManager
+{
+}

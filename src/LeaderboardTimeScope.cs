@@ -1,0 +1,5 @@
+// Time span of the scores a leaderboard shows.
+public enum LeaderboardTimeScope
+{
+	AllTime
+}

@@ -1,0 +1,11 @@
+// Repeat interval of the daily bonus notification.
+public enum PMCalendarUnit
+{
+	Second,
+	Minute,
+	Hour,
+	Day,
+	Week,
+	Month,
+	Year
+}

@@ -1,0 +1,5 @@
+// Kind of device the game runs on (a platform that can't tell answers Unknown).
+public enum PMDeviceType
+{
+	Unknown
+}

@@ -1,0 +1,4 @@
+// Facebook pages the plugin manager can open for a like.
+public enum PMFBSite
+{
+}

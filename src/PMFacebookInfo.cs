@@ -1,0 +1,4 @@
+// Facebook user info handed on when a Facebook login completes.
+public class PMFacebookInfo
+{
+}

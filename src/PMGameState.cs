@@ -1,0 +1,6 @@
+// State of the game the plugin manager times its ads by.
+public enum PMGameState
+{
+	main_menu,
+	gameplay
+}

@@ -1,0 +1,8 @@
+// Stand-in for the game's time server: it answers this machine's clock (UTC), a moment after it is asked.
+using System;
+using UnityEngine;
+
+public static class TimeServer
+{
+    public static void RequestTime(Action<DateTime> answer) => Engine.Later(0.5f, () => answer(DateTime.UtcNow));
+}
