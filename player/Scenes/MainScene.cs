@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Board = BoardManager.Board;
 
-public static class MainScene
+public static partial class MainScene
 {
     static readonly Type[] managers =
     {
@@ -118,17 +118,37 @@ public static class MainScene
         var tutorials = Get<VideoTutorialController>();
         Set(tutorials, "clipsData", Enum.GetValues(typeof(VideoTutorialController.TutorialClip)).Cast<VideoTutorialController.TutorialClip>()
             .Select(c => new VideoTutorialController.TutorialClipData { identifier = c, translatorKey = "Tutorial" + c, clip = new UnityEngine.Video.VideoClip { name = c.ToString() }, staticImage = new Sprite() }).ToList());
-        Set(tutorials, "subPanels", Enumerable.Range(0, 2).Select(i => SceneKit.Obj("SubPanel" + i, panels[Board.videoTutorial]).AddComponent<VideoTutorialSubPanel>()).ToArray());
+        Set(tutorials, "subPanels", Enumerable.Range(0, 2).Select(i =>
+        {
+            var sub = SceneKit.Obj("SubPanel" + i, panels[Board.videoTutorial]).AddComponent<VideoTutorialSubPanel>();
+            SceneKit.Obj("VideoImage", sub.transform).AddComponent<RawImage>();
+            return sub;
+        }).ToArray());
         var dot = SceneKit.Obj("Dot", panels[Board.videoTutorial], false);
         dot.AddComponent<Image>();
         dot.AddComponent<Button>();
         Set(tutorials, "dot", dot.transform);
+
+        WirePlay(panels, managersRoot);
+        WireLevels(panels, managersRoot);
+        WireEconomy(panels, managersRoot);
+        WireShops(panels, managersRoot);
+        WireMeta(panels, managersRoot);
+        WireApp(panels, managersRoot);
 
         foreach (var b in boards)
             foreach (var c in boardManager.boards[(int)b].GetComponents<MonoBehaviour>())
                 SceneKit.Fill(c, panels[b]);
         SceneKit.FillAll(root.gameObject);
     }
+
+    // What each area of the game adds to the scene (MainScene.<Area>.cs).
+    static partial void WirePlay(Dictionary<Board, Transform> panels, Transform managers);
+    static partial void WireLevels(Dictionary<Board, Transform> panels, Transform managers);
+    static partial void WireEconomy(Dictionary<Board, Transform> panels, Transform managers);
+    static partial void WireShops(Dictionary<Board, Transform> panels, Transform managers);
+    static partial void WireMeta(Dictionary<Board, Transform> panels, Transform managers);
+    static partial void WireApp(Dictionary<Board, Transform> panels, Transform managers);
 
     static void Set(object target, string field, object value) =>
         target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);
