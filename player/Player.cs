@@ -1,5 +1,5 @@
 // The Unity player's part: registers the scene builders, loads "Loading" as at launch, and turns
-// typed commands into a person's input (click, tap, key escape, wait, screen, pause, resume, quit).
+// typed commands into a person's input (click, tap, type, key escape, wait, screen, pause, resume, quit).
 using System;
 using System.Globalization;
 using System.Linq;
@@ -30,13 +30,14 @@ public static class Player
         {
             case "click": Click(parts[1], parts.Length > 2 ? parts[2] : null); Engine.RunFrames(1); break;
             case "tap": Engine.Tap(); Engine.RunFrames(2); break;
+            case "type": var field = UnityEngine.Object.FindObjectOfType<InputField>(); if (field != null) field.text = line.Trim().Substring(4).Trim(); Engine.RunFrames(1); break;
             case "key": Engine.PressKey(KeyCode.Escape); Engine.RunFrames(2); break;
             case "wait": Engine.RunSeconds(float.Parse(parts[1], CultureInfo.InvariantCulture)); break;
             case "screen": System.Console.Write(Screen()); break;
             case "pause": Engine.SetApplicationPaused(true); Engine.RunFrames(1); break;
             case "resume": Engine.SetApplicationPaused(false); Engine.RunFrames(1); break;
             case "quit": Engine.QuitApplication(); PlayerPrefs.Save(); return false;
-            default: System.Console.WriteLine("commands: click Type.Method [arg] | tap | key escape | wait S | screen | pause | resume | quit"); break;
+            default: System.Console.WriteLine("commands: click Type.Method [arg] | tap | type TEXT | key escape | wait S | screen | pause | resume | quit"); break;
         }
         return !Engine.QuitRequested;
     }
@@ -61,11 +62,13 @@ public static class Player
         : type == typeof(string) ? arg
         : System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
 
-    /// <summary>The board shown and the text of each active Text: the stand-in for looking.</summary>
+    /// <summary>The board shown and the text of each active Text and TextMesh: the stand-in for looking.</summary>
     public static string Screen()
     {
         var s = "board: " + (BoardManager.Instance != null ? BoardManager.Instance.currentBoard.ToString() : "none") + "\n";
         foreach (var t in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled && t.text.Length > 0))
+            s += "  " + t.name + ": " + t.text.Replace("\n", " / ") + "\n";
+        foreach (var t in UnityEngine.Object.FindObjectsOfType<TextMesh>().Where(t => t.text.Length > 0))
             s += "  " + t.name + ": " + t.text.Replace("\n", " / ") + "\n";
         return s;
     }

@@ -18,6 +18,8 @@ public class AndroidPluginManager : PlatformPluginManager
 		TextAsset localConfig = Resources.Load<TextAsset>("LocalParameters");
 		localParameters = localConfig != null ? XmlLoader.Parse(localConfig.text) : new Dictionary<string, string>();
 		TryGetString(localParameters, "xml_url", out xmlUrl);
+		actualVersion = PM.Utils.PMNativeUtils.GetAppVersion();
+		actualVersionParts = ParseVersion(actualVersion);
 
 		XmlLoader.instance = new GameObject("XmlLoader", new Type[] { typeof(XmlLoader) }).GetComponent<XmlLoader>();
 		XmlLoader.instance.transform.parent = transform;
@@ -193,6 +195,13 @@ public class AndroidPluginManager : PlatformPluginManager
 	{
 		Debug.Log("[Sign-in] no sign-in service");
 		OnLoginInGCFail();
+	}
+
+	/// Signing out of the platform's games service: the plugin manager reports it logged out.
+	public override void GameCenterLogOut()
+	{
+		Debug.Log("[Sign-in] signed out");
+		OnLoggedOutGC();
 	}
 
 	public override string GetGameCenterPlayerName()

@@ -303,7 +303,7 @@ public class GameManager : MonoBehaviour
 	void HandleOnLevelLoadStart(int levelID)
 	{
         currentLevelID = levelID;
-        SceneLookManager.Instance.SetBgColors(GameColorManager.Instance.GetBgColor());
+        SceneLookManager.Instance.SetBgColors(GameColorManager.Instance.GetBgColorForLevelIndex(LevelManager.Instance.GetLevelIndexWithLevelID(levelID)));
     }
 	
 	/// <summary>

@@ -64,9 +64,6 @@ public class MenuLevelObject : MonoBehaviour
 		return comboObject.activeSelf;
 	}
 
-	/// <summary>
-	/// The hard mode opens once the level is finished in normal mode.
-	/// </summary>
 	public void Refresh()
 	{
 		int levelID = LevelID;
@@ -76,11 +73,6 @@ public class MenuLevelObject : MonoBehaviour
 		keysButton.SetActive(!unlocked);
 		keysPriceTxt.text = LevelKeysManager.Instance.GetLevelUnlockPrice(levelID).ToString();
 		videoButton.SetActive(!unlocked && LevelSelectBoardController.Instance.CanShowUnlockForVideoButton());
-
-		if (GameDataManager.Instance.GetLevelProgress(levelID) >= 100)
-		{
-			darkModeSwitch.Unlock();
-		}
 
 		UpdateLevelObject();
 	}

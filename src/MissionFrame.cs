@@ -21,7 +21,7 @@ public class MissionFrame : MonoBehaviour
 
 	public void UpdateView(MissionsManager.ActiveMission mission)
 	{
-		descriptionTxt.text = mission.type.ToString();
+		descriptionTxt.text = mission.type + " " + mission.counter + "/" + mission.target;
 		if (mission.missionScope == MissionsModel.MissionScope.level)
 		{
 			descriptionTxt.text += " " + LevelManager.Instance.GetLevelInfoWithID(mission.levelID).levelNameTranslated;

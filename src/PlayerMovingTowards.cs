@@ -1,7 +1,8 @@
 // The ball: it rolls from brick to brick on GameTimer's steps (over a brick's centre in the middle of
 // its step), firing each brick's OnBall. On a step that needs input the player's tap keeps it on the
 // path (the autoplayer taps for the player while it is on); a missed step or a tap where none is due
-// makes it fall and ends the game, and reaching the last brick wins the level.
+// makes it fall (the game-over stand, camera and effect take the ball) and ends the game, and reaching
+// the last brick wins the level.
 using UnityEngine;
 
 public class PlayerMovingTowards : MonoBehaviour
@@ -23,21 +24,19 @@ public class PlayerMovingTowards : MonoBehaviour
 	}
 
 	const float heightOverBrick = 1f;
-	const float gravity = 30f;
-	const float fallDepth = 50f;
 
 	[System.NonSerialized]
 	public Brick currentPlayerBrick;
 
 	Transform trans;
+	Transform startParent;
 	Vector3 startPosition;
 	bool[] tapped;
-	bool falling;
-	Vector3 fallVelocity;
 
 	void Awake()
 	{
 		trans = transform;
+		startParent = trans.parent;
 		startPosition = trans.position;
 	}
 
@@ -49,27 +48,21 @@ public class PlayerMovingTowards : MonoBehaviour
 	void HandleOnGameStart()
 	{
 		tapped = new bool[GameTimer.Instance.currentInputTab.Length];
-		falling = false;
 		MoveOnBrick(GameTimer.Instance.startStep);
 		trans.position = PathPosition(GameTimer.Instance.startStep);
 	}
 
 	public void ResetTrans()
 	{
-		falling = false;
 		currentPlayerBrick = null;
+		trans.SetParent(startParent);
 		trans.position = startPosition;
+		GameOverCameraAnim.Instance.enabled = false;
+		CameraMove.Instance.enabled = true;
 	}
 
 	void Update()
 	{
-		if (falling)
-		{
-			fallVelocity += Vector3.down * gravity * Time.deltaTime;
-			trans.position += fallVelocity * Time.deltaTime;
-			falling = trans.position.y > startPosition.y - fallDepth;
-			return;
-		}
 		if (!GameManager.Instance.IsPlaying || currentPlayerBrick == null)
 		{
 			return;
@@ -135,13 +128,23 @@ public class PlayerMovingTowards : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The ball leaves the path the way it was rolling, falls, and the game is over.
+	/// The ball leaves the path the way it was rolling: the game-over stand takes it there and plays
+	/// the fall, the camera comes on to that place at the ball's speed, the effect flashes, and the
+	/// game is over.
 	/// </summary>
 	void Fall(GameManager.GameOverType type)
 	{
 		int depth = currentPlayerBrick.arrayDepth;
-		fallVelocity = (BallOver(depth + 1) - BallOver(depth)) / GameTimer.Instance.currentStepInterval;
-		falling = true;
+		Vector3 velocity = (BallOver(depth + 1) - BallOver(depth)) / GameTimer.Instance.currentStepInterval;
+		GameOverBallAnim.Instance.transform.position = trans.position;
+		GameOverBallAnim.Instance.transform.forward = velocity;
+		GameOverBallAnim.Instance.StartAnim(trans);
+		GameOverCameraAnim cameraAnim = GameOverCameraAnim.Instance;
+		cameraAnim.targetPosition = trans.position;
+		cameraAnim.targetCameraDistance = CameraMove.Instance.GetCameraDistance();
+		cameraAnim.moveForwardSpeed = cameraAnim.moveForwardAcceleration = velocity.magnitude;
+		cameraAnim.StartAnim();
+		GameOverFx.Instance.Show(GameOverBallAnim.Instance.ballParent);
 		GameManager.Instance.GameOver(type);
 	}
 }

@@ -278,6 +278,7 @@ public class ReviveManager : MonoBehaviour
 
         usedVideoAdsCounter = 0;
         LevelKeysManager.Instance.usedVideoAdsCounter = 0;
+        DiamondsManager.Instance.usedVideoAdsCounter = 0;
         // Allows the free-hearts reminder to show once more after the bonus is claimed.
         ShowReminderAfterLaunchCount = 1;
 

@@ -1,5 +1,5 @@
 // Saves a screenshot of each level's end when the result board opens, and shows the result board's
-// share button once it is saved; the share board shares it (PluginsBinding.ShowShare).
+// share button once it is saved; the button shares it (PluginsBinding.ShowShare).
 using System.Collections;
 using System.IO;
 using UnityEngine;
@@ -61,16 +61,12 @@ public class ScreenshotController : MonoBehaviour
 		shareButton.SetActive(false);
 	}
 
-	/// <summary>The result board's share button.</summary>
-	public void ShareButton()
-	{
-		SoundManager.Instance.Play(SoundManager.Sound.buttonDown);
-		BoardManager.Instance.SwitchBoard(BoardManager.Board.share);
-	}
-
 	/// <summary>Back to the result board once the share panel opened, without the button sound.</summary>
 	public void BackFromShareBoardSilent()
 	{
-		BoardManager.Instance.BackBoard();
+		if (BoardManager.Instance.currentBoard == BoardManager.Board.share)
+		{
+			BoardManager.Instance.BackBoard();
+		}
 	}
 }

@@ -1,5 +1,5 @@
-// The settings board: the music on/off button (the level preview music follows it), the autoplayer
-// mark shown while a continued level plays itself, and the debug GUI switch.
+// The settings board: the mark shown while the music is off, the autoplayer mark shown while a
+// continued level plays itself, and the debug GUI switch.
 using UnityEngine;
 
 public class Settings : MonoBehaviour
@@ -30,22 +30,5 @@ public class Settings : MonoBehaviour
 	public void HandleHide()
 	{
 		PlayerPrefs.Save();
-	}
-
-	public void MusicButton()
-	{
-		SoundManager.Instance.Play(SoundManager.Sound.buttonDown);
-		SoundManager.Instance.music_on = !SoundManager.Instance.music_on;
-
-		if (SoundManager.Instance.music_on)
-		{
-			LevelSelectBoardController.Instance.EnableMusic();
-		}
-		else
-		{
-			LevelSelectBoardController.Instance.DisableMusic();
-		}
-
-		HandleShow();
 	}
 }

@@ -1,7 +1,8 @@
 // The level scenes: a plain placeholder path of bricks, one per step of the level's music, turning on
 // every fourth brick (the steps that need a tap), some rising into place as the ball nears, with the
 // level scene's own components: the animation the first brick starts, light blinks, equalizer bars, a
-// sign facing the camera, scenery hidden in hard mode and three diamonds on the path.
+// sign facing the camera, scenery hidden in hard mode, water, a glow, editor guides hidden at start,
+// the scene's materials converted to the shared one, and three diamonds on the path.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
@@ -21,6 +22,7 @@ public static class LevelScene
     {
         LevelInfo info = LevelInfoData.LoadLevelsInfoList().Select(l => l.LevelInfoDataRef.levelInfo).First(l => l.sceneName == sceneName);
         Transform root = SceneKit.Obj(sceneName).transform;
+        root.gameObject.AddComponent<MaterialChanger>();
         Transform path = SceneKit.Obj("Path", root).transform;
 
         Vector3 position = Vector3.zero;
@@ -67,9 +69,17 @@ public static class LevelScene
         var scenery = SceneKit.Obj("Scenery", root).AddComponent<SceneElementBase>();
         scenery.disableAfterBecameInvisible = true;
         var rock = SceneKit.Obj("Rock", scenery.transform);
+        rock.transform.localPosition = new Vector3(-1, 0, 6);
         rock.AddComponent<MeshRenderer>();
         rock.AddComponent<DisableOnInvivibleHelper>();
         rock.AddComponent<DisableInHardMode>();
+        scenery.gameObject.AddComponent<ConvertMesh>();
+
+        var water = SceneKit.Obj("Water", root).AddComponent<WaterUVAnim>();
+        water.renderers = new Renderer[] { water.gameObject.AddComponent<MeshRenderer>() };
+        water.speed = 0.05f;
+        SceneKit.Obj("Glow", root).AddComponent<SpriteRenderer>().gameObject.AddComponent<SpriteColorAnim>();
+        SceneKit.Obj("EditorGuides", root).AddComponent<DisableGameObjectAtStart>();
 
         for (int i = 0; i < 3; i++)
         {

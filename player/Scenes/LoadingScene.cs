@@ -9,5 +9,6 @@ public static class LoadingScene
         var splash = SceneKit.Place<SplashScene>("Splash");
         splash.splashScreenCamera = camera;
         SceneKit.FillAll(splash.gameObject);
+        splash.txt.text = "Loading...";
     }
 }

@@ -8,9 +8,10 @@ namespace CodeStage.AntiCheat.ObscuredTypes
     {
         const int Mask = 0x5A3C96E1;
         readonly int masked;
-        ObscuredInt(int value) { masked = value ^ Mask; }
+        readonly bool inited; // a default (never set) value reads 0, as the toolkit's does
+        ObscuredInt(int value) { masked = value ^ Mask; inited = true; }
         public static implicit operator ObscuredInt(int value) => new ObscuredInt(value);
-        public static implicit operator int(ObscuredInt value) => value.masked ^ Mask;
+        public static implicit operator int(ObscuredInt value) => value.inited ? value.masked ^ Mask : 0;
         public static ObscuredInt operator ++(ObscuredInt v) => new ObscuredInt((int)v + 1);
         public static ObscuredInt operator --(ObscuredInt v) => new ObscuredInt((int)v - 1);
         public override string ToString() => ((int)this).ToString();

@@ -4,5 +4,8 @@ using UnityEngine;
 
 public static class TimeServer
 {
-    public static void RequestTime(Action<DateTime> answer) => Engine.Later(0.5f, () => answer(DateTime.UtcNow));
+    /// <summary>Host-side (tests): how far the server's clock runs ahead of this machine's, to let days pass.</summary>
+    public static TimeSpan Ahead;
+
+    public static void RequestTime(Action<DateTime> answer) => Engine.Later(0.5f, () => answer(DateTime.UtcNow + Ahead));
 }

@@ -42,7 +42,7 @@ namespace UnityEngine
         {
             foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             objects.Clear(); routines.Clear(); later.Clear(); invocations.Clear(); destroyQueue.Clear(); pendingSceneWork.Clear();
-            inputQueue.Clear(); loadedScenes.Clear(); Exceptions.Clear(); builders.Clear(); touching.Clear();
+            inputQueue.Clear(); loadedScenes.Clear(); Exceptions.Clear(); builders.Clear(); touching.Clear(); seen.Clear();
             input = new InputFrame();
             buildingScene = null; buildDepth = 0; QuitRequested = false;
             Time.Reset();
@@ -216,6 +216,7 @@ namespace UnityEngine
             StepRoutines(false);
             foreach (var b in behaviours)
                 if (b.started && !b.destroyed && b.isActiveAndEnabled) Send(b, "LateUpdate");
+            Visibility(behaviours);
             StepRoutines(true);
             foreach (var d in destroyQueue.Where(d => d.at <= Time.time).ToList()) { destroyQueue.Remove(d); DestroyNow(d.obj); }
             foreach (var l in later.Where(l => l.at <= Time.unscaledTime + 1e-5f).ToList()) { later.Remove(l); try { l.action(); } catch (Exception ex) { Report(ex); } }
@@ -241,6 +242,28 @@ namespace UnityEngine
                             foreach (var mb in self.gameObject.GetComponents<MonoBehaviour>())
                                 if (mb.awoken && !mb.destroyed) Send(mb, "OnTriggerEnter", other);
             touching = now;
+        }
+
+        static HashSet<Renderer> seen = new HashSet<Renderer>();
+
+        /// <summary>Rendering as far as the game needs it: a renderer is seen while an enabled camera that draws its layer has it
+        /// in front, within its clip planes; the scripts beside it get OnBecameVisible / OnBecameInvisible when that changes.</summary>
+        static void Visibility(List<Behaviour> behaviours)
+        {
+            var watched = behaviours.Where(b => b.awoken && !b.destroyed && FindMethod(b.GetType(), "OnBecameInvisible") != null)
+                .SelectMany(b => b.gameObject.GetComponents<Renderer>()).Distinct().ToList();
+            if (watched.Count == 0) return;
+            var cameras = FindObjects(typeof(Camera)).Cast<Camera>().Where(c => c.enabled).ToList();
+            var now = new HashSet<Renderer>(watched.Where(r => r.enabled && r.gameObject.activeInHierarchy && cameras.Any(c =>
+            {
+                if ((c.cullingMask & (1 << r.gameObject.layer)) == 0) return false;
+                float z = Vector3.Dot(r.transform.position - c.transform.position, c.transform.forward);
+                return z > c.nearClipPlane && z < c.farClipPlane;
+            })));
+            foreach (var r in watched.Where(r => seen.Contains(r) != now.Contains(r)))
+                foreach (var mb in r.gameObject.GetComponents<MonoBehaviour>())
+                    if (mb.awoken && !mb.destroyed && mb.gameObject.activeInHierarchy) Send(mb, now.Contains(r) ? "OnBecameVisible" : "OnBecameInvisible");
+            seen = now;
         }
 
         static bool Overlap(Bounds a, Bounds b) =>

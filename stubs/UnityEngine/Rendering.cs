@@ -130,7 +130,9 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isVisible => enabled && gameObject.activeInHierarchy;
         public Material sharedMaterial { get => shared.Length > 0 ? shared[0] : null; set => shared = new[] { value }; }
-        public Material material { get => sharedMaterial; set => sharedMaterial = value; }
+        Material own;
+        /// <summary>As in Unity, reading it first gives this renderer its own copy of the shared material.</summary>
+        public Material material { get { if (sharedMaterial != null && sharedMaterial != own) own = sharedMaterial = new Material(sharedMaterial); return sharedMaterial; } set => own = sharedMaterial = value; }
         public Material[] sharedMaterials { get => shared; set => shared = value; }
         public Material[] materials { get => shared; set => shared = value; }
         public int sortingOrder { get; set; }

@@ -60,10 +60,11 @@ public class MissionsShopTests : EngineTest
         Assert.True(Engine.RunUntil(() => Missions[4].isSkipped, 15));
         Assert.True(MissionsManager.Instance.AllMissionsAreDone && MissionsManager.Instance.WaitingForOpenChest);
 
-        int diamonds = DiamondsManager.Instance.Diamonds;
         Assert.True(Engine.RunUntil(() => BoardManager.Instance.currentBoard == BoardManager.Board.gameOver, 10));
+        Engine.RunSeconds(5);
         GameManager.Instance.ShowMissionsPanel();
         Engine.RunSeconds(1.5f);
+        int diamonds = DiamondsManager.Instance.Diamonds;
         MissionsBoardController.Instance.StartOpenChestAnim();
         Assert.True(Engine.RunUntil(() => !MissionsManager.Instance.WaitingForOpenChest, 10));
 

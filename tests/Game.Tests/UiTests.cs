@@ -64,20 +64,17 @@ public class UiTests : EngineTest
     }
 
     [Fact]
-    public void HardModeSwitchTappedOnAFinishedLevelIsSavedAndReadBackByTheRebuiltList()
+    public void LockedHardModeSwitchOnlyNotifiesAndASavedHardModeUnlocksItOnTheRebuiltList()
     {
         var board = BuildLevelList();
         var level = board.menuLevelObjectsParent.GetChild(0).GetComponent<MenuLevelObject>();
         level.DarkModeSwitchButton();
         Assert.False(board.CurrentLevelHardMode);
         Assert.True(board.extremeModeNotification.show);
+        Assert.Equal(0, GameDataManager.PlayerPrefsGetInt("extremeModeEnabled0", 0));
 
-        GameDataManager.Instance.SetIntPerLevelPrefs(GameDataManager.PrefsType.progress, LevelManager.Instance.GetLevelIDWithIndex(0), 100);
-        level.Refresh();
-        level.DarkModeSwitchButton();
-        Assert.True(board.CurrentLevelHardMode);
-        Engine.RunFrames(1);
-
+        GameDataManager.PlayerPrefsSetInt("extremeModeEnabled0", 1);
+        PlayerPrefs.Save();
         Engine.Reset();
         board = BuildLevelList();
         Assert.True(board.CurrentLevelHardMode);
