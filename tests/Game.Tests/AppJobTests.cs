@@ -9,15 +9,6 @@ using B = BoardManager.Board;
 
 public class AppJobTests : PlayerTest
 {
-    static string Logged(params string[] commands)
-    {
-        var log = new StringWriter();
-        var console = System.Console.Out;
-        System.Console.SetOut(log);
-        try { Do(commands); } finally { System.Console.SetOut(console); }
-        return log.ToString();
-    }
-
     static void Back(B expected)
     {
         Do("wait 1", "key escape");

@@ -115,15 +115,7 @@ public class EconomyJobTests : PlayerTest
         ToLevelList();
         Assert.Contains("diamonds: 0", Player.Screen());
         StartLevel(0);
-        var timer = GameTimer.Instance;
-        var tapped = new System.Collections.Generic.HashSet<int>();
-        Assert.True(Engine.RunUntil(() =>
-        {
-            float steps = timer.GameTime / timer.currentStepInterval;
-            int step = (int)steps;
-            if (step < timer.currentInputTab.Length && timer.currentInputTab[step] && steps - step >= 0.4f && tapped.Add(step)) Engine.Tap();
-            return !GameManager.Instance.IsPlaying;
-        }, 200));
+        TapEveryInputStep();
         Assert.True(WaitFor(BoardManager.Board.gameOver));
         Do("wait 5");
         Assert.Contains("diamonds: 58", Player.Screen());

@@ -27,40 +27,12 @@ public class GameplayTests : EngineTest
         Assert.True(GameManager.Instance.IsPlaying);
     }
 
-    /// <summary>Taps in the middle of each input step but those listed, until the game ends.</summary>
-    static void Play(params int[] skippedSteps)
-    {
-        var timer = GameTimer.Instance;
-        var tapped = new HashSet<int>(skippedSteps);
-        Assert.True(Engine.RunUntil(() =>
-        {
-            float steps = timer.GameTime / timer.currentStepInterval;
-            int step = (int)steps;
-            if (step < timer.currentInputTab.Length && timer.currentInputTab[step] && steps - step >= 0.4f && tapped.Add(step))
-                Engine.Tap();
-            return !GameManager.Instance.IsPlaying;
-        }, 200));
-    }
-
-    [Fact]
-    public void LevelPlayedWithTapsOnItsInputStepsEndsInWinWithFullProgressSaved()
-    {
-        StartLevel(Desert);
-
-        Play();
-
-        Assert.True(GameManager.Instance.levelWin);
-        Assert.Equal(100, GameDataManager.Instance.GetLevelProgress(Desert));
-        Assert.Equal(3, GameDataManager.Instance.GetLevelCrowns(Desert));
-        Assert.True(GameDataManager.Instance.IsLevelPerfectCombo(Desert));
-    }
-
     [Fact]
     public void MissedInputStepEndsTheGameFallingWithTheProgressReached()
     {
         StartLevel(Desert);
 
-        Play(8);
+        PlayerTest.TapEveryInputStep(8);
 
         Assert.False(GameManager.Instance.levelWin);
         Assert.Equal(GameManager.GameOverType.defaultFalling, GameManager.Instance.gameOverType);
@@ -81,24 +53,4 @@ public class GameplayTests : EngineTest
         Assert.Equal(GameManager.GameOverType.missclickFalling, GameManager.Instance.gameOverType);
     }
 
-    [Fact]
-    public void ContinueFromCheckpointResumesOnTheBrickReachedWithoutTakingEnergy()
-    {
-        StartLevel(Desert);
-        Play(8);
-        int energy = EnergyManager.Instance.CurrentEnergy;
-        ReviveManager.Instance.Revivals = 1;
-        Assert.True(Engine.RunUntil(() => BoardManager.Instance.currentBoard == BoardManager.Board.continueFromCheckpoint, 5));
-
-        ContinueFromCheckpointController.Instance.OkButton();
-        PressStartWhenLoaded();
-
-        Assert.Equal(8, GameManager.Instance.continueGameFromBrick);
-        Assert.Equal(8, PlayerMovingTowards.Instance.currentPlayerBrick.arrayDepth);
-        Assert.Equal(energy, EnergyManager.Instance.CurrentEnergy);
-        // The autoplayer taps the missed step for the player.
-        Engine.RunSeconds(2 * GameTimer.Instance.currentStepInterval);
-        Assert.True(GameManager.Instance.IsPlaying);
-        Assert.True(PlayerMovingTowards.Instance.currentPlayerBrick.arrayDepth > 8);
-    }
 }

@@ -9,15 +9,6 @@ using B = BoardManager.Board;
 
 public class MetaJobTests : PlayerTest
 {
-    static string Logged(params string[] commands)
-    {
-        var log = new StringWriter();
-        var console = System.Console.Out;
-        System.Console.SetOut(log);
-        try { Do(commands); } finally { System.Console.SetOut(console); }
-        return log.ToString();
-    }
-
     [Fact]
     public void AGameCountsForAMissionASkippedOneOpensTheChestWhoseRewardRaisesTheLevelThenANewSetComesOnTheTimer()
     {
@@ -94,14 +85,10 @@ public class MetaJobTests : PlayerTest
     {
         ToLevelList();
         GameDataManager.Instance.SetIntPerLevelPrefs(GameDataManager.PrefsType.progress, 1, 100);
-        Do("click LevelManager.StartLevelButtonPressed 0", "wait 1");
-        while (Board == B.videoTutorial) Do("click VideoTutorialController.ButtonClicked", "wait 1");
+        ChooseLevel(0);
         Assert.True(WaitFor(B.gameplay));
         Do("click GameManager.StartLevelGameplay");
-        var timer = GameTimer.Instance;
-        for (int step = 0; step < timer.currentInputTab.Length && GameManager.Instance.IsPlaying; step++)
-            if (timer.currentInputTab[step])
-                Do("wait " + ((step + 0.45f) * timer.currentStepInterval - timer.GameTime).ToString(System.Globalization.CultureInfo.InvariantCulture), "tap");
+        TapEveryInputStep();
 
         Assert.True(WaitFor(B.rateMe, 20));
         Assert.Contains("OpenURL: market://details?id=com.example.game", Logged("click RateMeController.YesButton", "wait 1"));

@@ -29,16 +29,7 @@ public class MissionsShopTests : EngineTest
         Assert.True(Engine.RunUntil(() => !LevelManager.IsBusy && BoardManager.Instance.currentBoard == BoardManager.Board.gameplay, 30));
         Engine.RunSeconds(1);
         GameManager.Instance.StartLevelGameplay();
-        var timer = GameTimer.Instance;
-        var tapped = new HashSet<int>();
-        Assert.True(Engine.RunUntil(() =>
-        {
-            float steps = timer.GameTime / timer.currentStepInterval;
-            int step = (int)steps;
-            if (step < timer.currentInputTab.Length && timer.currentInputTab[step] && steps - step >= 0.4f && tapped.Add(step))
-                Engine.Tap();
-            return !GameManager.Instance.IsPlaying;
-        }, 200));
+        PlayerTest.TapEveryInputStep();
     }
 
     [Fact]

@@ -6,30 +6,13 @@ using B = BoardManager.Board;
 /// <summary>The play's jobs from the start on typed commands: start a level, play it, fall, revive, pause.</summary>
 public class PlayJobTests : PlayerTest
 {
-    /// <summary>From the launch to the Desert's gameplay board: its play button, then the tutorial pages.</summary>
-    static void ToDesertGameplay()
-    {
-        ToLevelList();
-        Do("click LevelManager.StartLevelButtonPressed 0", "wait 1");
-        while (Board == B.videoTutorial) Do("click VideoTutorialController.ButtonClicked", "wait 1");
-    }
-
-    /// <summary>Taps near the middle of each input step, timed from GameTimer, until the game ends.</summary>
-    static void TapEveryInputStep()
-    {
-        var timer = GameTimer.Instance;
-        for (int step = 0; step < timer.currentInputTab.Length && GameManager.Instance.IsPlaying; step++)
-            if (timer.currentInputTab[step])
-                Do("wait " + ((step + 0.45f) * timer.currentStepInterval - timer.GameTime).ToString(CultureInfo.InvariantCulture), "tap");
-        Assert.True(Engine.RunUntil(() => !GameManager.Instance.IsPlaying, 5));
-    }
-
     static GameplayBoardController GameplayBoard => GameplayBoardController.Instance;
 
     [Fact]
     public void ChosenLevelLoadsBehindTheFadeWaitsOnTheGameplayBoardAndItsStartSpendsOneEnergy()
     {
-        ToDesertGameplay();
+        ToLevelList();
+        ChooseLevel(0);
         Assert.Equal(B.loading, Board);
 
         Assert.True(WaitFor(B.gameplay));
@@ -49,7 +32,8 @@ public class PlayJobTests : PlayerTest
     [Fact]
     public void LevelTappedToItsEndIsWonWithCrownsSavedAndRewardedThenTheNextLevelIsShown()
     {
-        ToDesertGameplay();
+        ToLevelList();
+        ChooseLevel(0);
         Assert.True(WaitFor(B.gameplay));
         Do("click GameManager.StartLevelGameplay");
 
@@ -76,7 +60,8 @@ public class PlayJobTests : PlayerTest
     [Fact]
     public void MissedStepFallsToTheCountdownThenAHeartContinuesFromTheCheckpointAndARunOutEndsTheGame()
     {
-        ToDesertGameplay();
+        ToLevelList();
+        ChooseLevel(0);
         Assert.True(WaitFor(B.gameplay));
         Transform ball = PlayerMovingTowards.Instance.transform, ballHome = ball.parent;
         Do("click GameManager.StartLevelGameplay", "wait 3.5");
@@ -117,7 +102,8 @@ public class PlayJobTests : PlayerTest
     [Fact]
     public void PauseStopsTheMusicResumesAfterItsCountdownAndRestartsOrQuitsToTheMenu()
     {
-        ToDesertGameplay();
+        ToLevelList();
+        ChooseLevel(0);
         Assert.True(WaitFor(B.gameplay));
         Do("click GameManager.StartLevelGameplay", "wait 1", "click GameManager.SetPauseButton");
         float musicTime = GameTimer.Instance.GameTime;

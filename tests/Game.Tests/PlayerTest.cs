@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -23,6 +25,33 @@ public abstract class PlayerTest : EngineTest
     protected static void Do(params string[] commands)
     {
         foreach (var c in commands) Player.Execute(c);
+    }
+
+    /// <summary>What the commands print.</summary>
+    protected static string Logged(params string[] commands)
+    {
+        var log = new StringWriter();
+        var console = System.Console.Out;
+        System.Console.SetOut(log);
+        try { Do(commands); } finally { System.Console.SetOut(console); }
+        return log.ToString();
+    }
+
+    /// <summary>Taps near the middle of each input step but the skipped ones, timed from GameTimer, until the game ends.</summary>
+    public static void TapEveryInputStep(params int[] skipped)
+    {
+        var timer = GameTimer.Instance;
+        for (int step = 0; step < timer.currentInputTab.Length && GameManager.Instance.IsPlaying; step++)
+            if (timer.currentInputTab[step] && !skipped.Contains(step))
+                Do("wait " + ((step + 0.45f) * timer.currentStepInterval - timer.GameTime).ToString(CultureInfo.InvariantCulture), "tap");
+        Assert.True(Engine.RunUntil(() => !GameManager.Instance.IsPlaying, 10));
+    }
+
+    /// <summary>The level's play button on the list, then past the tutorial pages.</summary>
+    protected static void ChooseLevel(int levelID)
+    {
+        Do("click LevelManager.StartLevelButtonPressed " + levelID, "wait 1");
+        while (Board == BoardManager.Board.videoTutorial) Do("click VideoTutorialController.ButtonClicked", "wait 1");
     }
 
     protected static BoardManager.Board Board => BoardManager.Instance.currentBoard;

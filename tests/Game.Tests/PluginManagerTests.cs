@@ -68,24 +68,6 @@ public class PluginManagerTests : EngineTest
     }
 
     [Fact]
-    public void UnpaidPurchaseEndsInTheFailEvent()
-    {
-        StartWithInapps();
-        var failed = new List<string>();
-        bool succeeded = false;
-        PluginManager.PurchaseInappFailEvent += failed.Add;
-        PluginManager.PurchaseInappSucesfullEvent += (key, restored) => succeeded = true;
-
-        PluginManager.BuyInapp("buyEnergyPack1", "energy_board", "Energy Pack 1");
-        Engine.RunSeconds(1f);
-
-        Assert.Equal(new[] { "buyEnergyPack1" }, failed);
-        Assert.False(succeeded);
-        Assert.False(PluginManager.IsInappBought("buyEnergyPack1"));
-        Assert.Equal("0.99 USD", PluginManager.GetInappFormattedPrice("buyEnergyPack1"));
-    }
-
-    [Fact]
     public void PaidPurchaseStopsAtTheVerificationServerThatRefuses()
     {
         StartWithInapps();

@@ -62,8 +62,7 @@ public class ShopsJobTests : PlayerTest
     /// <summary>From the level list to the Desert's gameplay board, past its tutorial pages.</summary>
     static void ToDesertGameplay()
     {
-        Do("click LevelManager.StartLevelButtonPressed 0", "wait 1");
-        while (Board == Board.videoTutorial) Do("click VideoTutorialController.ButtonClicked", "wait 1");
+        ChooseLevel(0);
         Assert.True(WaitFor(Board.gameplay));
         Do("wait 1");
     }

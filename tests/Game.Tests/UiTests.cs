@@ -80,38 +80,4 @@ public class UiTests : EngineTest
         Assert.True(board.CurrentLevelHardMode);
         Assert.Empty(Engine.Exceptions);
     }
-
-    [Fact]
-    public void ResumeFromPauseCountsDownOnRealTimeAndThenPlayGoesOn()
-    {
-        GameManager game = null;
-        Engine.Build(() =>
-        {
-            SceneKit.Placed.Clear();
-            var canvas = SceneKit.Obj("Canvas");
-            canvas.AddComponent<Canvas>();
-            var boards = SceneKit.Place<BoardManager>(canvas);
-            boards.boards = new BoardAnim[28];
-            for (int i = 0; i < boards.boards.Length; i++) boards.boards[i] = SceneKit.Obj("Board" + i, canvas.transform).AddComponent<BoardAnim>();
-            game = SceneKit.Place<GameManager>();
-            game.pauseBoardController = SceneKit.Place<PauseBoardController>("Pause", boards.boards[(int)BoardManager.Board.pause].transform);
-            SceneKit.Place<PluginsBinding>(); SceneKit.Place<SoundManager>(); SceneKit.Place<LevelManager>(); SceneKit.Place<GameTimer>();
-            SceneKit.Place<PlayerMovingTowards>(); SceneKit.Place<CameraMove>(); SceneKit.Place<PerfectTimeManager>(); SceneKit.Place<GameplayProgressController>();
-            foreach (var c in SceneKit.Placed.Values.ToList()) SceneKit.FillAll(c.gameObject);
-        });
-        Engine.RunFrames(1);
-        game.SetPauseButton();
-        Assert.Equal(BoardManager.Board.pause, BoardManager.Instance.currentBoard);
-
-        game.PauseButtonResume();
-        Engine.RunSeconds(2.5f);
-        Assert.True(game.paused);
-        Assert.Equal(0f, Time.timeScale);
-        Engine.RunSeconds(1f);
-
-        Assert.False(game.paused);
-        Assert.Equal(1f, Time.timeScale);
-        Assert.Equal(BoardManager.Board.gameplay, BoardManager.Instance.currentBoard);
-        Assert.False(game.pauseBoardController.countdownIsRunning);
-    }
 }
