@@ -30,7 +30,7 @@ public static class Player
         {
             case "click": Click(parts[1], parts.Length > 2 ? parts[2] : null); Engine.RunFrames(1); break;
             case "tap": Engine.Tap(); Engine.RunFrames(2); break;
-            case "type": var field = UnityEngine.Object.FindObjectOfType<InputField>(); if (field != null) field.text = line.Trim().Substring(4).Trim(); Engine.RunFrames(1); break;
+            case "type": TypeText(line.Trim().Substring(4).Trim()); Engine.RunFrames(1); break;
             case "key": Engine.PressKey(KeyCode.Escape); Engine.RunFrames(2); break;
             case "wait": Engine.RunSeconds(float.Parse(parts[1], CultureInfo.InvariantCulture)); break;
             case "screen": System.Console.Write(Screen()); break;
@@ -40,6 +40,13 @@ public static class Player
             default: System.Console.WriteLine("commands: click Type.Method [arg] | tap | type TEXT | key escape | wait S | screen | pause | resume | quit"); break;
         }
         return !Engine.QuitRequested;
+    }
+
+    /// <summary>What a person types into the input field on screen.</summary>
+    static void TypeText(string text)
+    {
+        var field = UnityEngine.Object.FindObjectOfType<InputField>();
+        if (field != null) field.text = text;
     }
 
     /// <summary>What a Button wired to Type.Method in the scene does: calls it on the active instance.</summary>
