@@ -85,6 +85,8 @@ public class PluginsBinding : MonoBehaviour
 		"keysPack1",
 		"keysPack2",
 		"keysPack3",
+		"starterPack",
+		"proPack",
 	};
 	/// <summary>
 	/// Values are used as array indices and purchase results are cast back from positions in
@@ -93,12 +95,12 @@ public class PluginsBinding : MonoBehaviour
 	/// </summary>
 	public enum ProductName { buyEnergyPack1, buyEnergyPack2, buyEnergyPack3, smallDiamondsPack, mediumDiamondsPack, 
 		bigDiamondsPack, revivePack1, revivePack2, revivePack3, boooaaaallSkin, noAds,
-		keysPack1, keysPack2, keysPack3
+		keysPack1, keysPack2, keysPack3, starterPack, proPack
 	}
 	
 	private string[] debugPricesForEditor =
 	{
-		"$0.99", "$2.99", "$7.99", "1.88 PLN", "22.88 PLN", "541.79 PLN", "$0.99", "$2.99", "$7.99", "$1.99", "$4.99", "$0.99", "$2.99", "$6.99"
+		"$0.99", "$2.99", "$7.99", "1.88 PLN", "22.88 PLN", "541.79 PLN", "$0.99", "$2.99", "$7.99", "$1.99", "$4.99", "$0.99", "$2.99", "$6.99", "$4.99", "$19.99"
 	};
 	
 	
@@ -118,6 +120,8 @@ public class PluginsBinding : MonoBehaviour
 		ExponeaManager.CauseOfResourcesSpend.key_store,
 		ExponeaManager.CauseOfResourcesSpend.key_store,
 		ExponeaManager.CauseOfResourcesSpend.key_store,
+		ExponeaManager.CauseOfResourcesSpend.diamond_store,
+		ExponeaManager.CauseOfResourcesSpend.diamond_store,
 	};
 
 	string[] inAppItemName =
@@ -136,6 +140,8 @@ public class PluginsBinding : MonoBehaviour
 		"Keys Pack 1",
 		"Keys Pack 2",
 		"Keys Pack 3",
+		"Starter Pack",
+		"Pro Pack",
 	};
 	
 	string[] leaderboardsNames = {"HighestLevelPlayers" };
@@ -707,6 +713,14 @@ public class PluginsBinding : MonoBehaviour
 			case ProductName.keysPack3:
 				LevelKeysManager.Instance.AddKeyPack(2);
 				CMPInfocCalls.Purchase(CMPInfocCalls.PurchaseItem.keys_50, CMPInfocCalls.PurchaseAction.success, CMPInfocCalls.Scene.shop);
+				break;
+
+			case ProductName.starterPack:
+				DiamondsManager.Instance.AddStarterPack();
+				break;
+
+			case ProductName.proPack:
+				DiamondsManager.Instance.AddProPack();
 				break;
 		}
 

@@ -3,6 +3,7 @@
  * CosmeticItem.GetPrefsRecord), the current ball and hat, and the loot crate parameters.
  */
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public class Shop : MonoBehaviour
@@ -57,6 +58,18 @@ public class Shop : MonoBehaviour
 	public Material previewUnlitMaterial;
 
 	/// <summary>
+	/// The slot that each item's slot is copied from (with its "bg" child), where the copies go, and the
+	/// model that each slot shows (the items' own models are missing art: one blank placeholder).
+	/// </summary>
+	public ShopScrollerSlot slotPrefab;
+	public Transform slotsParent;
+	public GameObject itemPrefab;
+
+	/// <summary>The balls' slots, then the hats'.</summary>
+	readonly List<ShopScrollerSlot> slots = new List<ShopScrollerSlot>();
+	ShopScrollerSlot wornBallSlot, wornHatSlot;
+
+	/// <summary>
 	/// The items as Resources/CosmeticItems lists them, with the ball that the boooaaaallSkin purchase unlocks.
 	/// </summary>
 	[Serializable]
@@ -80,6 +93,83 @@ public class Shop : MonoBehaviour
 		hats = items.hats;
 		boooaaaallBallId = items.boooaaaallBallId;
 		LoadItems();
+	}
+
+	void Start()
+	{
+		BoardManager.Instance.OnBoardShow += HandleOnBoardShow;
+	}
+
+	/// <summary>
+	/// The first show lays out a slot per ball (one row) and per hat (the row below); each show brings
+	/// the part rings up to date and focuses the worn ball and hat.
+	/// </summary>
+	void HandleOnBoardShow(BoardManager.Board board)
+	{
+		if (board != BoardManager.Board.shop)
+		{
+			return;
+		}
+		if (slots.Count == 0)
+		{
+			AddSlots(balls, 0);
+			AddSlots(hats, -ShopScrollerSlot.SpaceBetweenSlots);
+		}
+		foreach (ShopScrollerSlot slot in slots)
+		{
+			slot.UpdatePartIcons();
+		}
+		wornBallSlot = MoveFocus(wornBallSlot, slots[GetCurrentBallIndex()]);
+		wornHatSlot = MoveFocus(wornHatSlot, slots[balls.Length + GetCurrentHatIndex()]);
+	}
+
+	void AddSlots(CosmeticItem[] items, float y)
+	{
+		foreach (CosmeticItem item in items)
+		{
+			ShopScrollerSlot slot = Instantiate(slotPrefab, slotsParent);
+			slot.gameObject.SetActive(true);
+			slot.Initialize(item);
+			slot.transform.localPosition = new Vector3(slot.Index * ShopScrollerSlot.SpaceBetweenSlots, y, 0);
+			slots.Add(slot);
+		}
+	}
+
+	ShopScrollerSlot MoveFocus(ShopScrollerSlot from, ShopScrollerSlot to)
+	{
+		if (from != to)
+		{
+			if (from != null)
+			{
+				from.SetFocus(false);
+			}
+			to.SetFocus(true);
+		}
+		return to;
+	}
+
+	/// <summary>
+	/// A tap on a slot (its position among the balls' slots, then the hats'): an unlocked item is worn
+	/// from now on; a locked one is refused.
+	/// </summary>
+	public void WearItem(int slotIndex)
+	{
+		ShopScrollerSlot slot = slots[slotIndex];
+		if (!slot.Item.IsUnlocked)
+		{
+			return;
+		}
+		SoundManager.Instance.Play(SoundManager.Sound.buttonDown);
+		if (slot.Item.itemType == CosmeticItem.ItemType.Ball)
+		{
+			GameDataManager.PlayerPrefsSetInt("currentBall", slot.Item.id);
+			wornBallSlot = MoveFocus(wornBallSlot, slot);
+		}
+		else
+		{
+			GameDataManager.PlayerPrefsSetInt("currentHat", slot.Item.id);
+			wornHatSlot = MoveFocus(wornHatSlot, slot);
+		}
 	}
 
 	public void UpdateLootCrateParams(LootCrateParams crateParams)
@@ -120,6 +210,7 @@ public class Shop : MonoBehaviour
 		for (int i = 0; i < items.Length; i++)
 		{
 			items[i].itemType = itemType;
+			items[i].prefab = itemPrefab;
 			int r = Array.FindIndex(records, rec => rec.i == items[i].id);
 			if (r >= 0)
 			{

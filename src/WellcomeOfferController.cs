@@ -83,9 +83,23 @@ public class WellcomeOfferController : MonoBehaviour
 		}
 	}
 
+	public void BuyStarterPack()
+	{
+		SoundManager.Instance.Play(SoundManager.Sound.buttonDown);
+		PluginsBinding.Instance.BuyProduct(PluginsBinding.ProductName.starterPack);
+	}
+
+	public void BuyProPack()
+	{
+		SoundManager.Instance.Play(SoundManager.Sound.buttonDown);
+		PluginsBinding.Instance.BuyProduct(PluginsBinding.ProductName.proPack);
+	}
+
+	/// <summary>A bought pack ends the offer: its buttons go and its board closes.</summary>
 	public void WellcomeOfferSuccess()
 	{
 		GameDataManager.PlayerPrefsSetInt(boughtKey, 1);
 		HideOffer();
+		BoardManager.Instance.SwitchBoard(BoardManager.Board.levelSelect);
 	}
 }

@@ -22,17 +22,12 @@ public static partial class MainScene
             return chapter;
         }).ToArray();
 
-        // One slot per ball of Resources/CosmeticItems on the cosmetic shop, each with the background its mesh goes on.
-        var slots = SceneKit.Obj("Slots", panels[Board.shop]).transform;
-        int balls = System.Text.Json.JsonDocument.Parse(Resources.Load<TextAsset>("CosmeticItems").text).RootElement.GetProperty("balls").GetArrayLength();
-        for (int i = 0; i < balls; i++)
-        {
-            var slot = SceneKit.Obj("Slot" + i, slots).AddComponent<ShopScrollerSlot>();
-            slot.transform.localPosition = new Vector3(i * ShopScrollerSlot.SpaceBetweenSlots, 0, 0);
-            var bg = SceneKit.Obj("bg", slot.transform);
-            bg.AddComponent<MeshFilter>();
-            bg.AddComponent<MeshRenderer>();
-        }
+        // The slot that the cosmetic shop copies for each ball and hat, with the background its mesh goes on.
+        var shop = Get<Shop>();
+        shop.slotPrefab = SceneKit.Obj("Slot", panels[Board.shop], false).AddComponent<ShopScrollerSlot>();
+        var bg = SceneKit.Obj("bg", shop.slotPrefab.transform);
+        bg.AddComponent<MeshFilter>();
+        bg.AddComponent<MeshRenderer>();
 
         // The lottery machine stays off until the shop tutorial shows it.
         var lottery = SceneKit.Obj("LotteryMachine", panels[Board.shop], false).AddComponent<LotteryMachine>();
@@ -47,6 +42,7 @@ public static partial class MainScene
         Set(lottery, "goldTicketAnim", Anim("GoldTicket", "ticket_in", "ticket_move"));
         Set(lottery, "machineAnim", Anim("Machine", "roll", "hide"));
         var ball = Anim("Ball", "get_ball", "ball_shake", "open_ball");
+        Set(lottery, "ballAnim", ball);
         Set(lottery, "ballHalves", new[] { "silverHalf0", "silverHalf1", "goldHalf0", "goldHalf1" }.Select(n => SceneKit.Obj(n, ball.transform, false)).ToArray());
         Get<ShopTutorialController>().lotteryObj = lottery.gameObject;
         Get<ShopTutorialController>().shopCounterNotificationTxt = Label("shopCounterNotificationTxt", panels[Board.shopTutorial]);
@@ -54,7 +50,10 @@ public static partial class MainScene
         // The welcome offer's button on the level list (it registers itself), and the board's own timer.
         var offerButton = SceneKit.Obj("WellcomeOfferButton", panels[Board.levelSelect]).AddComponent<WellcomeOfferButton>();
         Set(offerButton, "timerText", Label("wellcomeOfferButtonTimeTxt", offerButton.transform));
-        Get<WellcomeOfferController>().timeOfWellcomeOffer = new List<Text> { Label("wellcomeOfferTimeTxt", panels[Board.wellcomeOffer]) };
+        var offer = Get<WellcomeOfferController>();
+        offer.timeOfWellcomeOffer = new List<Text> { Label("wellcomeOfferTimeTxt", panels[Board.wellcomeOffer]) };
+        offer.productIds = new[] { "starterPack", "proPack" };
+        offer.priceTexts = offer.productIds.Select(id => Label(id + "Price", panels[Board.wellcomeOffer])).ToArray();
 
         var restore = Label("restorePurchaseButtonTxt", panels[Board.settings]);
         restore.text = "restore purchases";

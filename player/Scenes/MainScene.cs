@@ -102,7 +102,8 @@ public static partial class MainScene
         Get<ReviveManager>().dailyBonusRevivalsTxt = new[] { Label("dailyBonusHearts", panels[Board.dailyBonus]) };
         var priceBoards = new[] { Board.energy, Board.energy, Board.energy, Board.diamondShop, Board.diamondShop, Board.diamondShop,
             Board.reviveShop, Board.reviveShop, Board.reviveShop, Board.shop, Board.settings, Board.currencyShop, Board.currencyShop, Board.currencyShop };
-        var products = Enum.GetNames(typeof(PluginsBinding.ProductName));
+        // The welcome offer's packs, last, show their prices through WellcomeOfferController.
+        var products = Enum.GetNames(typeof(PluginsBinding.ProductName)).Take(priceBoards.Length);
         Get<PluginsBinding>().priceTexts = products.Select((p, i) => Label(p + "Price", panels[priceBoards[i]])).ToArray();
         Get<PluginsBinding>().priceTexts2 = products.Select(p => Label(p + "Price", panels[Board.currencyShop])).ToArray();
         Get<GameColorManager>().playerColors = new[] { Color.white, new Color(1, 0.5f, 0), new Color(0.4f, 0.8f, 1), new Color(1, 0, 1), new Color(1, 0.84f, 0), Color.green };

@@ -20,19 +20,6 @@ public class EconomyJobTests : PlayerTest
         base.Dispose();
     }
 
-    /// <summary>The program quits and starts again on the same data, the server's clock moved on.</summary>
-    static void Restart(TimeSpan ahead)
-    {
-        Do("quit");
-        foreach (var f in typeof(GameManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters).SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                     .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsLiteral && !f.IsInitOnly))
-            f.SetValue(null, null);
-        Prime31.GoogleIABManager.Clear();
-        TimeServer.Ahead = ahead;
-        Player.Start();
-        Engine.RunSeconds(8);
-    }
-
     /// <summary>The level's play button (past its video tutorial), then the start on the gameplay board.</summary>
     static void StartLevel(int levelID)
     {

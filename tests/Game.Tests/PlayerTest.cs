@@ -15,11 +15,27 @@ public abstract class PlayerTest : EngineTest
 {
     protected PlayerTest()
     {
+        ClearStaticEvents();
+        Prime31.GoogleIAB.paid = false;
+        Player.Start();
+    }
+
+    static void ClearStaticEvents()
+    {
         foreach (var f in typeof(GameManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters).SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                      .Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsLiteral && !f.IsInitOnly))
             f.SetValue(null, null);
         Prime31.GoogleIABManager.Clear();
+    }
+
+    /// <summary>The program quits and starts again on the same data, the server's clock moved on.</summary>
+    protected static void Restart(TimeSpan ahead = default)
+    {
+        Do("quit");
+        ClearStaticEvents();
+        TimeServer.Ahead = ahead;
         Player.Start();
+        Engine.RunSeconds(8);
     }
 
     protected static void Do(params string[] commands)

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using Board = BoardManager.Board;
@@ -67,15 +68,32 @@ public class ShopsJobTests : PlayerTest
         Do("wait 1");
     }
 
+    /// <summary>Whether the slot's item turns (the focus spin).</summary>
+    static bool Spins(ShopScrollerSlot slot) => slot.transform.Find("itemPrefab(Clone)").localEulerAngles.z != 0;
+
     [Fact]
-    public void TheBallWornFallsInPlayInItsOwnColour()
+    public void ShopShowsASlotPerItemAndTheBallWornThereFallsInPlayInItsOwnColourAfterARestart()
     {
-        GameDataManager.PlayerPrefsSetInt("currentBall", 3);
+        ToLevelList();
+        Do("click GameManager.ShowSettings", "click RedeemCodePanel.Show", "wait 1", "type TRANSFER-1001", "click RedeemCodePanel.OkButtonClicked", "wait 1");
+        Do("click GameManager.ShowShop", "wait 1");
+        var slots = Shop.Instance.slotsParent.GetComponentsInChildren<ShopScrollerSlot>();
+        Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 0, 1, 2 }, slots.Select(s => s.Index));
+        Assert.Equal(new[] { true, false, false, false, false, false, true, false, false }, slots.Select(Spins));
+        // The locked ice ball's ring shows its parts; the ball that the code unlocked has none.
+        Assert.NotNull(slots[2].transform.Find("Parts/PartIcon"));
+        Assert.Null(slots[3].transform.Find("Parts/PartIcon"));
+
+        Do("click Shop.WearItem 2", "click Shop.WearItem 3", "wait 1");
+        Assert.Equal(3, Shop.Instance.GetCurrentBallIndex());
+        Assert.True(Spins(slots[3]));
+
+        Restart();
         ToLevelList();
         ToDesertGameplay();
         Do("click GameManager.StartLevelGameplay", "wait 3.5");
-        Assert.True(GameOverFx.Instance.gameObject.activeSelf);
         Assert.Equal(GameColorManager.Instance.playerColors[3], GameOverFx.Instance.explosionMaterial.color);
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
@@ -96,13 +114,20 @@ public class ShopsJobTests : PlayerTest
     }
 
     [Fact]
-    public void WelcomeOfferButtonShowsTheTimeLeftAndOpensItsBoard()
+    public void WelcomeOfferShowsTheTimeLeftAndItsPacksPricesAndAPaidPackStopsAtTheVerificationThatRefuses()
     {
         ToLevelList();
         Assert.Contains("wellcomeOfferButtonTimeTxt: 47:59:", Player.Screen());
         Do("click WellcomeOfferButton.OnButtonOfferPressed", "wait 1");
         Assert.Equal(Board.wellcomeOffer, Board);
-        Assert.Contains("wellcomeOfferTimeTxt: 47:59:", Player.Screen());
+        Assert.Matches("wellcomeOfferTimeTxt: 47:59:.*\n.*starterPackPrice: [0-9.]+ USD\n.*proPackPrice: [0-9.]+ USD", Player.Screen());
+
+        Assert.Contains("GoogleIAB: purchase of starter_pack not paid", Log("click WellcomeOfferController.BuyStarterPack", "wait 1"));
+        Assert.Contains("GoogleIAB: purchase of pro_pack not paid", Log("click WellcomeOfferController.BuyProPack", "wait 1"));
+        Prime31.GoogleIAB.paid = true;
+        Assert.Contains("OnpurchaseFail PlatformPluginManager: IAP verification failed", Log("click WellcomeOfferController.BuyStarterPack", "wait 3"));
+        Assert.Equal(0, DiamondsManager.Instance.Diamonds);
+        Assert.True(WellcomeOfferController.Instance.objectsOfWellcomeOffer[0].activeSelf);
     }
 
     [Fact]
