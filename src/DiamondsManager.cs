@@ -336,14 +336,18 @@ public class DiamondsManager : MonoBehaviour
 	#region HiddingVideoButtonFix
 
 	/// <summary>
-	/// Started by name string, so it can be stopped by the same name; it is skipped once the daily
-	/// limit is reached.
+	/// Started by name string, so it can be stopped by the same name; once the daily limit is
+	/// reached the button hides instead.
 	/// </summary>
 	public void VideoAdClosed()
 	{
 		if (!UsedAllVideoAdsToday())
 		{
 			StartCoroutine("HiddingVideoButtonFix");
+		}
+		else
+		{
+			videoAdButton.SetActive(false);
 		}
 	}
 

@@ -132,6 +132,8 @@ public class LevelKeysManager : MonoBehaviour {
   public void VideoAdClosed() {
     if (!UsedAllVideoAdsToday ()) {
       StartCoroutine ("HiddingVideoButtonFix");
+    } else {
+      videoAdButton.SetActive (false);
     }
   }
 

@@ -21,11 +21,9 @@ public class MissionFrame : MonoBehaviour
 
 	public void UpdateView(MissionsManager.ActiveMission mission)
 	{
-		descriptionTxt.text = mission.type + " " + mission.counter + "/" + mission.target;
-		if (mission.missionScope == MissionsModel.MissionScope.level)
-		{
-			descriptionTxt.text += " " + LevelManager.Instance.GetLevelInfoWithID(mission.levelID).levelNameTranslated;
-		}
+		string level = mission.missionScope == MissionsModel.MissionScope.level ? LevelManager.Instance.GetLevelInfoWithID(mission.levelID).levelNameTranslated : Translator.GetValidatedString("anyLevel");
+		descriptionTxt.text = Translator.GetValidatedString("Mission" + mission.type).Replace("_VALUE_", mission.target.ToString()).Replace("_LEVEL_", level)
+			+ " " + mission.counter + "/" + mission.target;
 		doneObject.SetActive(mission.isDone && !mission.isSkipped && !mission.isCollected);
 		skippedObject.SetActive(mission.isSkipped);
 		collectedMark.gameObject.SetActive(mission.isCollected);

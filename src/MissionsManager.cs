@@ -91,7 +91,8 @@ public class MissionsManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Rising a level spends one level's experience, so the bar goes on from what was left over.
+	/// Rising a level spends one level's experience, so the bar goes on from what was left over. The
+	/// labels that show the level are refreshed at once.
 	/// </summary>
 	public int PlayerLevel
 	{
@@ -103,6 +104,7 @@ public class MissionsManager : MonoBehaviour
 				GameDataManager.SetInt(GameDataManager.PrefsType.exp, Mathf.Max(0, GameDataManager.GetInt(GameDataManager.PrefsType.exp, 0) - (int)expForLevelUp));
 			}
 			GameDataManager.SetInt(GameDataManager.PrefsType.playerLevel, value);
+			missionBoardController.UpdateMissionsIcons();
 		}
 	}
 

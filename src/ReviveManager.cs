@@ -516,6 +516,10 @@ public class ReviveManager : MonoBehaviour
         {
             StartCoroutine("HiddingVideoButtonFix");
         }
+        else
+        {
+            videoAdButton.SetActive(false);
+        }
     }
 
     /// <summary>

@@ -1,5 +1,5 @@
-// The settings board: the mark shown while the music is off, the autoplayer mark shown while a
-// continued level plays itself, and the debug GUI switch.
+// The settings board: the music switch with the mark shown while the music is off, the autoplayer
+// mark shown while a continued level plays itself, and the debug GUI switch.
 using UnityEngine;
 
 public class Settings : MonoBehaviour
@@ -25,6 +25,22 @@ public class Settings : MonoBehaviour
 	public void HandleShow()
 	{
 		musicOffMark.SetActive(!SoundManager.Instance.music_on);
+	}
+
+	/// <summary>The music button: switches the music off, or back on.</summary>
+	public void MusicButton()
+	{
+		SoundManager.Instance.Play(SoundManager.Sound.buttonDown);
+		SoundManager.Instance.music_on = !SoundManager.Instance.music_on;
+		if (SoundManager.Instance.music_on)
+		{
+			LevelSelectBoardController.Instance.EnableMusic();
+		}
+		else
+		{
+			LevelSelectBoardController.Instance.DisableMusic();
+		}
+		HandleShow();
 	}
 
 	public void HandleHide()

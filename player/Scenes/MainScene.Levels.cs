@@ -1,8 +1,9 @@
 // The levels' part of the Main scene: each level page's hard-mode switch (open: only its saved state
-// unlocks it in code), the end board's hard-mode label, and Main's scene components: background
+// unlocks it in code), crowns and combo, the end board's hard-mode label, and Main's scene components: background
 // themes, the menu ambient colour, the game-over explosion clip, an animated text with its glow, the
 // fps text, a stretched background and the particles' camera.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Board = BoardManager.Board;
@@ -17,7 +18,11 @@ public static partial class MainScene
             Set(darkSwitch, "darkModeImage", SceneKit.Obj("darkModeImage", darkSwitch.transform));
             Set(darkSwitch, "normalModeImage", SceneKit.Obj("normalModeImage", darkSwitch.transform, false));
             Set(darkSwitch, "darkModeClosedImage", SceneKit.Obj("darkModeClosedImage", darkSwitch.transform, false));
-            page.GetComponent<MenuLevelObject>().darkModeSwitch = darkSwitch;
+            var level = page.GetComponent<MenuLevelObject>();
+            level.darkModeSwitch = darkSwitch;
+            level.crowns = Crowns("crown", page).Select(c => c.gameObject).ToArray();
+            level.comboObject = SceneKit.Obj("comboObject", page);
+            level.comboTxt = Label("comboTxt", level.comboObject.transform);
         }
         var extreme = Label("extremeTxt", panels[Board.gameOver]);
         extreme.text = "EXTREME";

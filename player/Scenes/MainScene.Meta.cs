@@ -1,6 +1,6 @@
 // The meta part of the Main scene: the mission frames' marks and the timers of the missions and end
 // boards, the notifications prompt, the about board's tabs, the redeem code button on the settings
-// board, and the keys shop button that review mode hides.
+// board, and the top coins bar and shop buttons that review mode hides.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -47,7 +47,9 @@ public static partial class MainScene
         about.dataManagementButtonObject = Caption("dataManagementButton", about.tabs[0].transform, "DATA MANAGEMENT");
 
         Set(Get<RedeemCodePanel>(), "settingsButton", Caption("redeemCodeButton", panels[Board.settings], "REDEEM CODE"));
-        Get<PluginsBinding>().objectToDisableInReview = new[] { Caption("keyShopButton", panels[Board.levelSelect], "KEYS SHOP") };
+        // Review mode hides the online in-app parts: the top coins bar, the shop button and the keys shop button.
+        Get<PluginsBinding>().objectToDisableInReview = new[] { Object.FindObjectOfType<DiamondsTextHandler>().transform.parent.gameObject,
+            Caption("shopButton", panels[Board.levelSelect], "SHOP"), Caption("keyShopButton", panels[Board.levelSelect], "KEYS SHOP") };
     }
 
     /// <summary>A part of a board that slides out of sight and turns off when hidden.</summary>

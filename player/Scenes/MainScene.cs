@@ -60,6 +60,7 @@ public static partial class MainScene
             var anim = board.AddComponent<BoardAnim>();
             var panel = SceneKit.Obj(b + "Panel", board.transform).AddComponent<GuiRectAnim>();
             panel.hideAtAwake = true;
+            panel.hideDeltaPos = new Vector2(0, -1920);
             anim.guiRectAnims = new[] { panel };
             boardManager.boards[(int)b] = anim;
             panels[b] = panel.transform;
@@ -93,7 +94,7 @@ public static partial class MainScene
 
         // The balances on top of every board, and the labels the managers write on their boards.
         var hud = SceneKit.Obj("Hud", canvas.transform).transform;
-        Label("diamonds", hud).gameObject.AddComponent<DiamondsTextHandler>();
+        Label("diamonds", SceneKit.Obj("TopCoinsBar", hud).transform).gameObject.AddComponent<DiamondsTextHandler>();
         Get<EnergyManager>().energyCountTxt = new[] { Label("energy", hud) };
         Get<EnergyManager>().timeToNextEnergyIncreaseTxt = new[] { Label("timeToNextEnergy", panels[Board.energy]) };
         Get<EnergyManager>().timeToInfiniteEnergyEndsTxt = new[] { Label("timeToInfiniteEnergyEnds", panels[Board.energy]) };
@@ -135,7 +136,6 @@ public static partial class MainScene
         WireEconomy(panels, managersRoot);
         WireShops(panels, managersRoot);
         WireMeta(panels, managersRoot);
-        WireApp(panels, managersRoot);
 
         foreach (var b in boards)
             foreach (var c in boardManager.boards[(int)b].GetComponents<MonoBehaviour>())
@@ -149,7 +149,6 @@ public static partial class MainScene
     static partial void WireEconomy(Dictionary<Board, Transform> panels, Transform managers);
     static partial void WireShops(Dictionary<Board, Transform> panels, Transform managers);
     static partial void WireMeta(Dictionary<Board, Transform> panels, Transform managers);
-    static partial void WireApp(Dictionary<Board, Transform> panels, Transform managers);
 
     static void Set(object target, string field, object value) =>
         target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).SetValue(target, value);

@@ -174,13 +174,12 @@ public class EconomyJobTests : PlayerTest
     }
 
     [Fact]
-    public void VideoOffersStopAtTheDailyLimitAndAllComeBackOnANewDay()
+    public void VideoOffersHideAtTheDailyLimitWhileTheShopStaysOpenAndAllComeBackOnANewDay()
     {
         ToLevelList();
         Do("click GameManager.ShowKeysShop");
         foreach (var offer in new[] { "DiamondsManager", "LevelKeysManager", "ReviveManager" })
             for (int i = 0; i < 5; i++) Do("click " + offer + ".ButtonBuyForVideo", "wait 6");
-        Do("click GameManager.BackButton", "click GameManager.ShowKeysShop", "wait 1");
         Assert.DoesNotMatch("(diamonds|keys|hearts)Video", Player.Screen());
 
         Restart(TimeSpan.FromDays(1));

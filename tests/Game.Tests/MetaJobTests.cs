@@ -27,7 +27,7 @@ public class MetaJobTests : PlayerTest
         Assert.True(WaitFor(B.gameplay));
         Do("click GameManager.StartLevelGameplay");
         Assert.True(WaitFor(B.gameOver, 30));
-        Assert.Matches(@"descriptionTxt: finishPercent [1-9]\d?/75", Player.Screen());
+        Assert.Matches(@"descriptionTxt: Finish 75% of any level [1-9]\d?/75", Player.Screen());
         Assert.Contains("skipButton: SKIP (video)", Player.Screen());
         Do("click MissionFrame.SkipButton", "wait 5");
         Assert.Contains("skipped: SKIPPED", Player.Screen());
@@ -50,6 +50,25 @@ public class MetaJobTests : PlayerTest
         Assert.Contains("missionsTime: Time left", Player.Screen());
         Assert.DoesNotContain("COLLECTED", Player.Screen());
         Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void MusicSwitchedOffInTheSettingsMutesTheLevelAndItsWinCountsForTheWinWithoutMusicMission()
+    {
+        PlayerPrefs.SetString("missionsData", "{\"missions\":[{\"type\":2,\"missionScope\":1,\"target\":1}" + string.Concat(Enumerable.Repeat(",{\"type\":0,\"missionScope\":0,\"levelID\":3,\"target\":50}", 4)) + "]}");
+        ToLevelList();
+        Do("click GameManager.ShowSettings", "wait 1", "click Settings.MusicButton");
+        Assert.False(SoundManager.Instance.music_on);
+        Assert.True(Settings.Instance.musicOffMark.activeSelf);
+
+        Do("click GameManager.BackButton", "wait 1");
+        ChooseLevel(0);
+        Assert.True(WaitFor(B.gameplay));
+        Do("wait 1", "click GameManager.StartLevelGameplay");
+        Assert.True(GameTimer.Instance.music.mute);
+        TapEveryInputStep();
+        Assert.True(GameManager.Instance.levelWin);
+        Assert.True(MissionsManager.Instance.currentActiveMissions[0].isDone);
     }
 
     [Fact]
@@ -113,6 +132,7 @@ public class MetaJobTests : PlayerTest
         Assert.Contains("infoMessage: " + Translator.GetString("redeemSuccess"), Player.Screen());
         Assert.Equal(diamonds + 1200, DiamondsManager.Instance.Diamonds);
         Assert.Equal(15, MissionsManager.Instance.PlayerLevel);
+        Assert.Equal("LVL <color=#ffff00ff>15</color>", MissionsBoardController.Instance.missionsButtons[0].levelTxt.text);
         Do("click RedeemCodePanel.OkButtonClicked", "wait 1");
         Assert.Contains("infoMessage: " + Translator.GetString("redeemAlreadyRead"), Player.Screen());
         Assert.Equal(diamonds + 1200, DiamondsManager.Instance.Diamonds);
@@ -141,7 +161,7 @@ public class MetaJobTests : PlayerTest
         Assert.True(WaitFor(B.levelSelect, 60));
 
         Assert.True(PluginManager.IsInReview());
-        Assert.DoesNotContain("KEYS SHOP", Player.Screen());
+        Assert.DoesNotMatch("diamonds:|SHOP", Player.Screen());
         Assert.False(GameManager.Instance.rateMeController.CanShow());
         Do("click GameManager.ShowSettings", "wait 1");
         Assert.DoesNotContain("REDEEM CODE", Player.Screen());
