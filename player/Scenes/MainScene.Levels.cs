@@ -1,7 +1,7 @@
 // The levels' part of the Main scene: each level page's hard-mode switch (open: only its saved state
-// unlocks it in code), crowns and combo, the end board's hard-mode label, and Main's scene components: background
-// themes, the menu ambient colour, the game-over explosion clip, an animated text with its glow, the
-// fps text, a stretched background and the particles' camera.
+// unlocks it in code), crowns and combo, the end board's hard-mode label, and Main's scene components:
+// background themes, the menu ambient colour, the game-over explosion clip, an animated text with its
+// glow, the fps text, a stretched background and the particles' camera.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
