@@ -270,11 +270,12 @@ public class ContinueFromCheckpointController : MonoBehaviour
 	IEnumerator HideAnim(bool showCrownsAnim)
 	{
 		if (showCrownsAnim) {
-			// Drains crowns from last to first at 3 fill per second, snapping each to 0 below 0.1.
+			// Drains crowns from last to first at 3 fill per real-time second, snapping each to 0
+			// below 0.1, so it ends while the game is paused with timeScale 0 too.
 			for (int i = crownFill.Length - 1; i >= 0; i--) {
 
 				while (crownFill [i].fillAmount > 0.1f) {
-					crownFill [i].fillAmount -= Time.deltaTime * 3;
+					crownFill [i].fillAmount -= Time.unscaledDeltaTime * 3;
 					yield return null;
 				}
 				crownFill [i].fillAmount = 0;

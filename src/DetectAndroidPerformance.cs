@@ -78,7 +78,7 @@ public class DetectAndroidPerformance
     {
         // Reads android.os.Build.VERSION.SDK_INT through JNI, so this only works when running on
         // Android.
-        var clazz = AndroidJNI.FindClass("android.os.Build$VERSION");
+        var clazz = AndroidJNI.FindClass("android/os/Build$VERSION");
         var fieldID = AndroidJNI.GetStaticFieldID(clazz, "SDK_INT", "I");
         var sdkLevel = AndroidJNI.GetStaticIntField(clazz, fieldID);
         return sdkLevel;

@@ -165,6 +165,12 @@ public class DiamondsManager : MonoBehaviour
 		bigAmountText.text = "+" + Utils.CommaSeperated(diamondsShopValues.bigAmount);
 	}
 
+	void OnDestroy()
+	{
+		PM.CloudSave.LoadCompleteHandler -= AllPlayerPrefsChanged;
+		GameDataManager.DeletePrefsAfterLogOut -= AllPlayerPrefsChanged;
+	}
+
 	private void AllPlayerPrefsChanged()
 	{
 		Diamonds = GameDataManager.GetInt(GameDataManager.PrefsType.diamonds, 0);

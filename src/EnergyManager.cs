@@ -402,9 +402,9 @@ public class EnergyManager : MonoBehaviour
 
     /// <summary>
     /// Restores state from saved prefs in priority order: permanent unlimited, then 24h unlimited,
-    /// then first launch, then filling, then normal. Each call adds OnGameStart and possibly
-    /// PluginManagerIsReadyEvent handlers again. Init runs again after a cloud load or after
-    /// logout.
+    /// then first launch, then filling, then normal. Each call replaces its OnGameStart handler and
+    /// may add a PluginManagerIsReadyEvent handler again. Init runs again after a cloud load or
+    /// after logout.
     /// </summary>
     void Init()
     {
@@ -461,6 +461,7 @@ public class EnergyManager : MonoBehaviour
             }
         }
 
+        GameManager.Instance.OnGameStart -= HandleGameStart;
         GameManager.Instance.OnGameStart += HandleGameStart;
 
         if (PluginManager.IsPluginManagerReady)
@@ -726,13 +727,18 @@ public class EnergyManager : MonoBehaviour
 
     /// <summary>
     /// If the player has no lives and the timer is not yet running, the refill deadline is stored
-    /// before destroy, so the wait is counted across the restart.
+    /// before destroy, marked as filling so that Init reads it, and the wait is counted across the
+    /// restart. The static events let go of this instance.
     /// </summary>
     void OnDestroy()
     {
+        PM.CloudSave.LoadCompleteHandler -= AllPlayerPrefsChanged;
+        GameDataManager.DeletePrefsAfterLogOut -= AllPlayerPrefsChanged;
+
         if (CanStartTimerToRefillEnergy())
         {
             SetTimeOfNextEnergyIncrease();
+            GameDataManager.SetInt(GameDataManager.PrefsType.energyFilling, 1);
         }
     }
 

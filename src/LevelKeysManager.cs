@@ -69,6 +69,12 @@ public class LevelKeysManager : MonoBehaviour {
     Keys = Keys;
   }
 
+  void OnDestroy ()
+  {
+    PM.CloudSave.LoadCompleteHandler -= AllPlayerPrefsChanged;
+    GameDataManager.DeletePrefsAfterLogOut -= AllPlayerPrefsChanged;
+  }
+
   void AllPlayerPrefsChanged ()
   {
     // After a cloud load or a logout the saved count may differ from the cached one, so it is

@@ -245,7 +245,8 @@ public class LevelManager : MonoBehaviour {
 
 	IEnumerator LoadLevelAdditive (int levelID)
 	{	
-    // The index is computed before any wait and is used below for brick texturing.
+    // The index is computed before any wait (a development level's is replaced below) and is used
+    // for brick texturing.
     int levelIndex = GetLevelIndexWithLevelID (levelID);
 		if (loadingLevel) yield break;
 		GameTimer.Instance.StopMusic ();
@@ -295,9 +296,10 @@ public class LevelManager : MonoBehaviour {
 
 		int tmpLevelID = levelID;
 		if (tmpLevelID < 0) {
-			// Development levels take their default colours from the level set in
+			// Development levels take their default colours and brick texture from the level set in
 			// getLevelInDevelopementColorsFromLevelWithID.
 			tmpLevelID = getLevelInDevelopementColorsFromLevelWithID;
+			levelIndex = GetLevelIndexWithLevelID (tmpLevelID);
 		}
 
 		// When continuing a game, the fog, camera and colours from the previous run are kept.

@@ -113,6 +113,12 @@ public class MissionsManager : MonoBehaviour
 		get { return Mathf.Min(1f, GameDataManager.GetInt(GameDataManager.PrefsType.exp, 0) / expForLevelUp); }
 	}
 
+	void OnDestroy()
+	{
+		PM.CloudSave.LoadCompleteHandler -= AllPlayerPrefsChanged;
+		GameDataManager.DeletePrefsAfterLogOut -= AllPlayerPrefsChanged;
+	}
+
 	void Awake()
 	{
 		PM.CloudSave.LoadCompleteHandler += AllPlayerPrefsChanged;

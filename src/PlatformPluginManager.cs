@@ -865,7 +865,7 @@ public abstract class PlatformPluginManager : MonoBehaviour, IPlatformPluginMana
 
         OnInterstitialWillShow();
 
-        if (!IsShowingAdsPossible(PMFunctionality.interestitials, false))
+        if (!IsShowingAdsPossible(PMFunctionality.interestitials, false, true, alwaysShow))
         {
             if (AdFailEvent != null)
                 AdFailEvent();
@@ -2227,7 +2227,7 @@ public abstract class PlatformPluginManager : MonoBehaviour, IPlatformPluginMana
 
     protected bool CanUseBackupXmlServer()
     {
-        if (PluginManager.GetLocalParameter("disable_backup_xml").ToUpper() == "FALSE")
+        if (PluginManager.GetLocalParameter("disable_backup_xml").ToUpper() == "TRUE")
             return false;
 
         return true;
@@ -3648,7 +3648,7 @@ public abstract class PlatformPluginManager : MonoBehaviour, IPlatformPluginMana
             }
         }
         
-        if (gameNotifications != null)
+        if (gameNotifications != null && this as AndroidPluginManager != null)
         {
             for (int gi = 0; gi != gameNotifications.Count; gi++)
             {
@@ -3658,7 +3658,7 @@ public abstract class PlatformPluginManager : MonoBehaviour, IPlatformPluginMana
         }
         
         TimeSpan diff = DateTime.Now - readingConfigTime;
-        if (gameConfigNotifications != null)
+        if (gameConfigNotifications != null && this as AndroidPluginManager != null)
         {
         	for (int gi = 0; gi != gameConfigNotifications.Count; gi++)
         	{
@@ -3771,6 +3771,7 @@ public abstract class PlatformPluginManager : MonoBehaviour, IPlatformPluginMana
 			string campName;
 			if (memory <= memoryTable[i] && TryGetString(config, "ADS_CAMP_MEMORY_" + (memoryTable[i]), out campName)) {
 				memoryCampaign = campName;	
+				break;
 			}
 		}
 		
@@ -3853,12 +3854,12 @@ public abstract class PlatformPluginManager : MonoBehaviour, IPlatformPluginMana
                     // Trying to get campaign by device class
                     if (config.ContainsKey("ADS_CAMPAIGN_" + tier + "_" + GetDeviceClass()))
                     {
-                        campaign = "ADS_CAMPAIGN_" + tier + "_" + GetDeviceClass();
+                        campaign = config["ADS_CAMPAIGN_" + tier + "_" + GetDeviceClass()];
                         return true;
                     }
                     else if (config.ContainsKey("ADS_CAMPAIGN_" + tier))
                     {
-                        campaign = "ADS_CAMPAIGN_" + tier;
+                        campaign = config["ADS_CAMPAIGN_" + tier];
                         return true;
                     }
                 }

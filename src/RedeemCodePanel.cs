@@ -60,10 +60,19 @@ public class RedeemCodePanel : MonoBehaviour
         // The handlers are subscribed after the request is sent, so a result raised synchronously
         // inside GetProfile would reach no handler.
         PMRewardForCode.GetProfile(code);
-        // Each handler removes both subscriptions once it runs, so repeated clicks do not leave
-        // stacked handlers behind.
+        // Any earlier subscription is removed first, so clicks made before an answer do not stack
+        // handlers; each handler also removes both subscriptions once it runs.
+        PMRewardForCode.GetProfileSuccessEvent -= OnGetProfileSuccess;
+        PMRewardForCode.FailToGetProfileEvent -= OnGetProfileFail;
         PMRewardForCode.GetProfileSuccessEvent += OnGetProfileSuccess;
         PMRewardForCode.FailToGetProfileEvent += OnGetProfileFail;
+    }
+
+    private void OnDestroy()
+    {
+        PluginManager.PluginManagerIsReadyEvent -= OnPluginManagerReady;
+        PMRewardForCode.GetProfileSuccessEvent -= OnGetProfileSuccess;
+        PMRewardForCode.FailToGetProfileEvent -= OnGetProfileFail;
     }
 
     private void OnGetProfileSuccess(string profile)

@@ -148,6 +148,12 @@ public class ReviveManager : MonoBehaviour
         GameDataManager.DeletePrefsAfterLogOut += AllPlayerPrefsChanged;
     }
 
+    private void OnDestroy()
+    {
+        PM.CloudSave.LoadCompleteHandler -= AllPlayerPrefsChanged;
+        GameDataManager.DeletePrefsAfterLogOut -= AllPlayerPrefsChanged;
+    }
+
     private void OnApplicationPause(bool pause)
     {
         if (PluginsBinding.Instance.galmelorDebug) Debug.Log("------ OAP " + pause);
@@ -240,7 +246,12 @@ public class ReviveManager : MonoBehaviour
 
     public bool CheckIfNeedToShowDailyBonus()
     {
-        if (ParametersFromConfig.DAILY_FREE_HEARTS == 0) return false;
+        if (ParametersFromConfig.DAILY_FREE_HEARTS == 0)
+        {
+            // No bonus to show, so a new day's date and ad counters change here.
+            if (DateWasChanged()) ChangeDate();
+            return false;
+        }
 
         var dateV = DateWasChanged();
 
@@ -459,7 +470,7 @@ public class ReviveManager : MonoBehaviour
     bool UsedAllAdsToday()
     {
         // Set to true once the day's counter reaches the configured limit; ChangeDate resets the
-        // counter each new day.
+        // counter each new day, when the daily bonus is taken or, with no daily hearts, found due.
         return usedVideoAdsCounter >= videoAdsAvailableDuringOneDay;
     }
 

@@ -198,7 +198,15 @@ namespace UnityEngine
         }
 
         public static void SetApplicationPaused(bool paused) => Broadcast("OnApplicationPause", paused);
-        public static void QuitApplication() => Broadcast("OnApplicationQuit");
+        /// <summary>Quitting sends OnApplicationQuit, then, as Unity tears every object down, OnDisable and OnDestroy to each.</summary>
+        public static void QuitApplication()
+        {
+            Broadcast("OnApplicationQuit");
+            var behaviours = AllObjects().SelectMany(g => g.components).OfType<Behaviour>().Where(b => b.awoken && !b.destroyed).ToList();
+            foreach (var b in behaviours.Where(b => b.enabledValue && b.gameObject.activeInHierarchy)) Send(b, "OnDisable");
+            foreach (var b in behaviours) Send(b, "OnDestroy");
+            foreach (var go in AllObjects()) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
+        }
 
         // ---------- the frame ----------
 

@@ -79,6 +79,16 @@ public class EconomyJobTests : PlayerTest
     }
 
     [Fact]
+    public void LivesRunOutAndTheAppClosesBeforeTheShopShowsTheWaitStillCountsAcrossTheRestart()
+    {
+        ToLevelList();
+        for (int i = 0; i < 5; i++) EnergyManager.Instance.DecreaseEnergy();
+
+        Restart(TimeSpan.FromMinutes(5));
+        Assert.StartsWith("04:", EnergyManager.Instance.timeToNextEnergyIncreaseTxt[0].text);
+    }
+
+    [Fact]
     public void InfiniteEnergyFor24hSpendsNothingAndEndsAfterADay()
     {
         ToLevelList();
@@ -186,6 +196,24 @@ public class EconomyJobTests : PlayerTest
         Do("click ReviveManager.ReviveDailyBonusButtonOk", "click GameManager.ShowKeysShop", "wait 1");
         Assert.Contains("diamondsVideo: +10", Player.Screen());
         Assert.Contains("keysVideo: FREE", Player.Screen());
+        Assert.Contains("heartsVideo: +1", Player.Screen());
+    }
+
+    [Fact]
+    public void WithNoDailyHeartsConfiguredTheHeartsVideoStillComesBackOnANewDay()
+    {
+        string config = Path.Combine(DataDir, "no-daily-hearts.xml");
+        File.WriteAllText(config, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "RemoteConfig", "config.xml"))
+            .Replace("<DAILY_FREE_HEARTS>5<", "<DAILY_FREE_HEARTS>0<"));
+        PlatformPluginManager.SetNewStartConfigForTest(false, "file://" + config);
+        Restart();
+        Assert.True(WaitFor(BoardManager.Board.levelSelect, 60));
+        Do("click GameManager.ShowKeysShop");
+        for (int i = 0; i < 5; i++) Do("click ReviveManager.ButtonBuyForVideo", "wait 6");
+        Assert.DoesNotContain("heartsVideo", Player.Screen());
+
+        Restart(TimeSpan.FromDays(1));
+        Do("click GameManager.ShowKeysShop", "wait 1");
         Assert.Contains("heartsVideo: +1", Player.Screen());
     }
 }

@@ -128,7 +128,10 @@ public class MetaJobTests : PlayerTest
 
         Do("click RedeemCodePanel.OkButtonClicked", "wait 1");
         Assert.Contains("infoMessage: " + Translator.GetString("redeemInvalidCode"), Player.Screen());
-        Do("type TRANSFER-2002", "click RedeemCodePanel.OkButtonClicked", "wait 1");
+        // OK pressed twice in one frame, before the server answers: the code counts once.
+        Do("type TRANSFER-2002");
+        RedeemCodePanel.Instance.OkButtonClicked();
+        Do("click RedeemCodePanel.OkButtonClicked", "wait 1");
         Assert.Contains("infoMessage: " + Translator.GetString("redeemSuccess"), Player.Screen());
         Assert.Equal(diamonds + 1200, DiamondsManager.Instance.Diamonds);
         Assert.Equal(15, MissionsManager.Instance.PlayerLevel);

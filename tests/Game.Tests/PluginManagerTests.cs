@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using Prime31;
 using UnityEngine;
@@ -65,6 +66,24 @@ public class PluginManagerTests : EngineTest
 
         Assert.Equal(string.Empty, PluginManager.GetRemoteParameter("_GAME_WAIT_IN_SPLASH_SCENE_IN_SECONDS"));
         Assert.False(PlayerPrefs.HasKey("PM_NEW_SINGLE_START_CNF_FOR_TEST"));
+    }
+
+    [Fact]
+    public void ATierCampaignForTheDeviceCountryLoadsTheConfigThatItNames()
+    {
+        // The device reports no country here, so the tier lists the empty one.
+        string campaign = "tier-" + Guid.NewGuid().ToString("N") + ".xml";
+        string campaignPath = Path.Combine(AppContext.BaseDirectory, "RemoteConfig", campaign);
+        File.WriteAllText(campaignPath, "<config><CAMPAIGN_OF>tier one</CAMPAIGN_OF></config>");
+        string config = Path.Combine(DataDir, "tiers.xml");
+        File.WriteAllText(config, "<config><PM_TIERS>{\"t1\":[\"\"]}</PM_TIERS><ADS_CAMPAIGN_T1>" + campaign + "</ADS_CAMPAIGN_T1></config>");
+        PlatformPluginManager.SetNewStartConfigForTest(true, "file://" + config);
+        try
+        {
+            StartReady();
+            Assert.Equal("tier one", PluginManager.GetRemoteParameter("CAMPAIGN_OF"));
+        }
+        finally { File.Delete(campaignPath); }
     }
 
     [Fact]
