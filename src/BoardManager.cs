@@ -95,6 +95,10 @@ public class BoardManager : MonoBehaviour {
 		PluginManager.EnableAllTouchesEvent += EnableCanvas;
 		PluginManager.DisableAllTouchesEvent += DisableCanvas;
     }
+    void OnDestroy() {
+		PluginManager.EnableAllTouchesEvent -= EnableCanvas;
+		PluginManager.DisableAllTouchesEvent -= DisableCanvas;
+    }
 	void EnableCanvas() {
         // Display 0 is the main screen, so the canvas is drawn there again.
         canvas.targetDisplay = 0;
@@ -296,6 +300,8 @@ public class BoardManager : MonoBehaviour {
             Debug.LogError("[GalmeLor] lastBoards.Count<=1");
             return;
         }
+        // A delayed switch still waiting would refuse the switch below, after both pops.
+        if (delaySwitch) return;
         // Pops the current board, then the previous one, because SwitchBoard pushes the target
         // again. Example: with levelSelect and shop on the stack, both are popped and SwitchBoard
         // leaves only levelSelect.

@@ -47,6 +47,8 @@ public class ConvertAssetsOnScene : MonoBehaviour
 			}
 
 			var originalUVs = mesh.uv;
+			// A colour-only mesh may come without a UV channel; it gets one UV per vertex.
+			if (originalUVs.Length == 0) originalUVs = new Vector2[mesh.vertexCount];
 
 			for (int subMeshIndex = 0; subMeshIndex < materialCount; subMeshIndex++) {
 
@@ -73,8 +75,11 @@ public class ConvertAssetsOnScene : MonoBehaviour
 
 			meshRenderer.sharedMaterials = new Material[]{sharedMaterial};
 
-			// Uses the edited UVs and a single submesh to match the one shared material.
+			// Uses the edited UVs and a single submesh, holding every submesh's triangles, to match the
+			// one shared material.
+			var allTriangles = mesh.triangles;
 			mesh.subMeshCount = 1;
+			mesh.triangles = allTriangles;
 			mesh.uv = originalUVs;
 
 		}

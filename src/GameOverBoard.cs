@@ -449,12 +449,12 @@ public class GameOverBoard : MonoBehaviour {
 		targerPos.x = 0;
 
 		do {
-			// Same easing as the outward slide, toward x = 0; the final line snaps the exact
-			// position.
+			// Same easing as the outward slide, toward x = 0; the loop stops within 5 of it and
+			// the final line snaps the exact position.
 			missionsButtonsParent.localPosition = Vector3.Lerp(missionsButtonsParent.localPosition, targerPos, 4f * Time.deltaTime);
 			yield return null;
 		}
-		while(missionsButtonsParent.localPosition.x > 0f);
+		while(missionsButtonsParent.localPosition.x > 5f);
 
 		missionsButtonsParent.localPosition = targerPos;
 	}

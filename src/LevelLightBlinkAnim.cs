@@ -43,7 +43,7 @@ public class LevelLightBlinkAnim : MonoBehaviour
     }
   }
 
-  void OnDestroy ()
+  void OnDisable ()
   {
     if (GameManager.Instance != null) {
       GameManager.Instance.OnGameStart -= StartAnimCoroutine;
@@ -61,6 +61,7 @@ public class LevelLightBlinkAnim : MonoBehaviour
   void StopAnimCoroutine() 
   {
     StopAllCoroutines ();
+    fadeSpotLightEnabled = false;
   }
 
   IEnumerator AnimCoroutine() 
@@ -75,10 +76,10 @@ public class LevelLightBlinkAnim : MonoBehaviour
     var index = 0;
     var run = true;
     while (GameTimer.Instance.GameTime > times[index]) index++;
-    if (index > 0)
-      index--;
+    // One before the first step still to come, which may be -1 when none has passed.
+    index--;
     do {    
-      if (index >= times.Length - 2) {
+      if (index >= times.Length - 1) {
         run = false;
         break;
       }
@@ -100,7 +101,7 @@ public class LevelLightBlinkAnim : MonoBehaviour
 
       if (index >= spotLightStartBlink && index < spotLightEndBlink) {
         spotLightAlpha = 1f;
-        // FadeSpotLight is started only once; later beats just reset the alpha to 1 and the
+        // FadeSpotLight is started once a game; later beats just reset the alpha to 1 and the
         // running fade lowers it again.
         if (!fadeSpotLightEnabled) {
           if (!GameManager.Instance.UseHardMode) PerfectTimeManager.Instance.dontShowLightMesh = true;

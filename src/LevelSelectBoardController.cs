@@ -87,6 +87,11 @@ public class LevelSelectBoardController : MonoBehaviour
         InitAndSortTables();
     }
 
+    void OnDestroy()
+    {
+        Translator.LanguageChanged -= HandleLanguageChanged;
+    }
+
     void Awake()
     {
         // Subscribes on Awake so the board reacts to being shown even before Start has run.
@@ -851,7 +856,7 @@ public class LevelSelectBoardController : MonoBehaviour
 
         menuLevelObjectsParent.GetChild(currentIndex).GetComponent<MenuLevelObject>().ClearTemporaryUnlockedLevel();
 
-        GameDataManager.Instance.ClearTemporaryUnlocked(GameManager.Instance.currentLevelID);
+        GameDataManager.Instance.ClearTemporaryUnlocked(levelID);
         GameDataManager.Instance.Save();
     }
 

@@ -59,6 +59,7 @@ public class LotteryMachine : MonoBehaviour
         // Puts the shake clip back to its first frame before opening, so the open animation starts
         // from the rest pose.
         var anim = ballAnim["ball_shake"];
+        anim.enabled = true;
         anim.time = 0;
         anim.weight = 1;
         ballAnim.Sample();

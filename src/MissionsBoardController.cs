@@ -155,6 +155,13 @@ public class MissionsBoardController : MonoBehaviour
 		timeOfNextMissionsChange = GameDataManager.GetInt( GameDataManager.PrefsType.nextMissionsChangeTime, GameTimer.Instance.GetNowSeconds() + GetMissionChangeInterval() );
 	}
 
+	void OnDestroy()
+	{
+		PM.CloudSave.LoadCompleteHandler -= AllPlayerPrefsChanged;
+		GameDataManager.DeletePrefsAfterLogOut -= AllPlayerPrefsChanged;
+		Translator.LanguageChanged -= HandleLanguageChange;
+	}
+
 	void Awake()
 	{
 		PM.CloudSave.LoadCompleteHandler += AllPlayerPrefsChanged;

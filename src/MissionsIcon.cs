@@ -63,8 +63,6 @@ public class MissionsIcon : MonoBehaviour
 	/// </summary>
 	void SetState( int state )
 	{
-		state = 0;
-
 		if ( !awaked ) {
 			Awake();
 		}

@@ -108,7 +108,7 @@ public class ShopScrollerSlot : MonoBehaviour
         var itemMesh = previewObject.GetComponentInChildren<MeshFilter>();
         if (itemMesh == null) return;
 
-        var itemBounds = itemMesh.mesh.bounds;
+        var itemBounds = itemMesh.sharedMesh.bounds;
         var boundsSize = itemBounds.size;
         var maxAxis = Mathf.Max(Mathf.Max(boundsSize.x, boundsSize.y), boundsSize.z);
         var scale = 1f / maxAxis;

@@ -45,6 +45,7 @@ public class SpriteColorAnim : MonoBehaviour
             sr.color = c0;
             sr.enabled = false;
         }
+        currentColor = sr.color;
 
         enabled = false;
     }

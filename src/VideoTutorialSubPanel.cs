@@ -62,6 +62,15 @@ public class VideoTutorialSubPanel : VideoTutorialSubPanelBase
 		}
 	}
 
+	private void OnDestroy()
+	{
+		// The render texture made in Initialize belongs to this panel alone.
+		if (initialized && !VideoTutorialController.UseStaticImages)
+		{
+			Destroy(videoPlayer.targetTexture);
+		}
+	}
+
 	public override void SetData(VideoTutorialController.TutorialClipData clipData, string description)
 	{
 		if (VideoTutorialController.UseStaticImages)

@@ -29,6 +29,11 @@ public class WaterUVAnim : MonoBehaviour
 		materialInstance.mainTextureOffset = uvV2;
 	}
 
+	private void OnDestroy()
+	{
+		Destroy(materialInstance);
+	}
+
 	private void Update()
 	{
 		// Offset grows without bound; speed is in UV units per second.

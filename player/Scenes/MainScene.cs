@@ -114,7 +114,9 @@ public static partial class MainScene
         missions.gameplayMissionNotificationAnim = SceneKit.Obj("MissionNotification", panels[Board.gameplay]).AddComponent<GuiRectAnim>();
         missions.gameplayMissionNotificationAnim.gameObject.AddComponent<MissionFrame>();
         missions.missionsButtons = new[] { SceneKit.Obj("MissionsButton", panels[Board.levelSelect]).AddComponent<MissionsIcon>() };
-        missions.missionsButtons[0].images = new[] { missions.missionsButtons[0].gameObject.AddComponent<Image>() };
+        // One state image a count of done missions, 0 to all of them.
+        missions.missionsButtons[0].images = Enumerable.Range(0, MissionsManager.constMissionsCount + 1)
+            .Select(i => SceneKit.Obj("MissionsDone" + i, missions.missionsButtons[0].transform).AddComponent<Image>()).ToArray();
 
         // The video tutorials: one clip per TutorialClip, two sliding sub-panels and a page dot template.
         var tutorials = Get<VideoTutorialController>();

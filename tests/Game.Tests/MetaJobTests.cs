@@ -19,6 +19,7 @@ public class MetaJobTests : PlayerTest
         GameDataManager.SetInt(GameDataManager.PrefsType.nextMissionsChangeTime, (int)(DateTime.UtcNow - new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds + 120);
         ToLevelList();
         int diamonds = DiamondsManager.Instance.Diamonds;
+        Assert.True(MissionsBoardController.Instance.missionsButtons[0].images[4].enabled);
 
         // A lost game raises the open mission's counter; the end board's frame offers the skip.
         Do("click LevelManager.StartLevelButtonPressed 0");
@@ -49,6 +50,11 @@ public class MetaJobTests : PlayerTest
         Assert.Equal(0, MissionsManager.Instance.DoneMissionsCount);
         Assert.Contains("missionsTime: Time left", Player.Screen());
         Assert.DoesNotContain("COLLECTED", Player.Screen());
+
+        // Back on the end board, its mission buttons, moved off to the right for the chest, slide all the way back.
+        Do("click GameManager.BackButton", "wait 30");
+        Assert.Equal(B.gameOver, Board);
+        Assert.Equal(0f, GameOverBoard.Instance.missionsButtonsParent.localPosition.x);
         Assert.Empty(Engine.Exceptions);
     }
 
