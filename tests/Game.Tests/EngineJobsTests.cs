@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The engine stand-in runs the first commit's components as Unity does.</summary>
+/// <summary>The engine stand-in runs the game's components as Unity does.</summary>
 public class EngineJobsTests : EngineTest
 {
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>UI controls and boards (issue 5).</summary>
+/// <summary>UI controls and boards.</summary>
 public class UiTests : EngineTest
 {
     [Fact]
