@@ -157,7 +157,7 @@ public class GameOverBoard : MonoBehaviour {
 								ballName,
 								hatName,
 								(int)GameplayProgressController.Instance.currentProgress,
-								(int)PerfectTimeManager.Instance.currentMaxCombo,
+								PerfectTimeManager.Instance.currentMaxCombo,
 								PerfectTimeManager.Instance.CrownsCount,
 								BELNERENInfocCalls.GetReviveTimes(),
 								BELNERENInfocCalls.GetDiamondsGetsInThisRound(),
@@ -173,9 +173,9 @@ public class GameOverBoard : MonoBehaviour {
 
 		BoardManager.Instance.blockBackButton = true;
 
-		// The board at index 2 has its controls hidden now and shown again near the end of this
+		// The game over board has its controls hidden now and shown again near the end of this
 		// coroutine.
-		BoardManager.Instance.boards[2].HideControls();
+		BoardManager.Instance.boards[(int)BoardManager.Board.gameOver].HideControls();
 
 		extremeTxt.SetActive(GameManager.Instance.UseHardMode);
 		
@@ -250,7 +250,7 @@ public class GameOverBoard : MonoBehaviour {
 
 		// A max combo of 0 leaves the combo text empty, which ShowComboNotification later checks
 		// to skip its popup.
-		if((int)PerfectTimeManager.Instance.currentMaxCombo == 0) {
+		if(PerfectTimeManager.Instance.currentMaxCombo == 0) {
 			longestCombo.text = string.Empty;
 			longestComboBg.enabled = false;
 			newBestCombo.enabled = false;
@@ -348,7 +348,7 @@ public class GameOverBoard : MonoBehaviour {
 		} // EnergyManager.Instance.CanShowEngGameAd
 
 		if(BoardManager.Instance.currentBoard == BoardManager.Board.gameOver) {
-			BoardManager.Instance.boards[2].Show();
+			BoardManager.Instance.boards[(int)BoardManager.Board.gameOver].Show();
 
 			ScreenshotController.Instance.ShowShareButtonIfNeed();
 		}

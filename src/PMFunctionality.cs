@@ -1,5 +1,5 @@
 // Functions of the plugin manager that the remote config switches on and off (PlatformPluginManager's
-// functionalityMatrix); Initialize switches the eighth, index 7, on by its number.
+// functionalityMatrix).
 public enum PMFunctionality
 {
 	banner,

@@ -572,7 +572,7 @@ public abstract class PlatformPluginManager : MonoBehaviour, IPlatformPluginMana
 		functionalityMatrix[(int)PMFunctionality.banner] = true;
 		functionalityMatrix[(int)PMFunctionality.interestitials] = true;
 		functionalityMatrix[(int)PMFunctionality.game_center] = true;
-		functionalityMatrix[7] = true;
+		functionalityMatrix[(int)PMFunctionality.other] = true;
 
 
 		InitUtilityProviders();
@@ -3140,11 +3140,11 @@ public abstract class PlatformPluginManager : MonoBehaviour, IPlatformPluginMana
 
 	
 	/// Delagate for prompt protocol, invoking the method when Prompt with two fields is finnished. Return first and second text that user had enter into field.
-	public void OnPomptFinished(string text1, string test2)
+	public void OnPomptFinished(string text1, string text2)
 	{
 		etceteraDisplayed = false;
 		if (PromptWithTwoFieldFinishedEvent != null) {
-			PromptWithTwoFieldFinishedEvent(text1, test2);
+			PromptWithTwoFieldFinishedEvent(text1, text2);
 		}
 	}
 	
@@ -4233,7 +4233,6 @@ public abstract class PlatformPluginManager : MonoBehaviour, IPlatformPluginMana
 	/// Method for versions comparing. Return 1 if x is higher than y, -1 if lower, 0 if equal
 	protected int CompareVersion(int[] x, int[] y)
 	{
-		int result = 0;
 		if (x == null || y == null)
 		{
 			if (PMLogger.DEBUG)
@@ -4263,7 +4262,7 @@ public abstract class PlatformPluginManager : MonoBehaviour, IPlatformPluginMana
 			else if (y[i] > 0)
 				return -1;
 		}
-		return result;
+		return 0;
 	}
 
 	#endregion
