@@ -76,8 +76,7 @@ public class DiamondsManager : MonoBehaviour
 	public void RegisterDiamondText(Text registerRef)
 	{
 		diamondsTxts.Add(registerRef);
-		var txt = diamonds.ToString("N0");
-		registerRef.text = txt;
+		registerRef.text = diamonds.ToString("N0");
 	}
 
 	/// <summary>

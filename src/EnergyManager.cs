@@ -475,25 +475,24 @@ public class EnergyManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Formats a second count as HH:MM:SS, or MM:SS under an hour. The variable named seconds holds
-    /// minutes, and sec ends as the leftover seconds. For example, 3725 gives hours 1, minutes 62 -
-    /// 60 = 2, seconds 3725 - 120 - 3600 = 5, so "01:02:05". A negative input gives negative parts.
+    /// Formats a second count as HH:MM:SS, or MM:SS under an hour; sec ends as the leftover
+    /// seconds. For example, 3725 gives hours 1, minutes 62 - 60 = 2, seconds 3725 - 120 - 3600 =
+    /// 5, so "01:02:05". A negative input gives negative parts.
     /// </summary>
     string GetTimeString(int sec)
     {
-        int minutes = sec;
-        int seconds = sec / 60;
+        int minutes = sec / 60;
         int hours = sec / 3600;
-        seconds = seconds - (hours * 60);
-        sec = sec - (seconds * 60) - (hours * 60 * 60);
+        minutes = minutes - (hours * 60);
+        sec = sec - (minutes * 60) - (hours * 60 * 60);
 
         if (hours > 0)
         {
-            return hours.ToString("00") + ":" + seconds.ToString("00") + ":" + sec.ToString("00");
+            return hours.ToString("00") + ":" + minutes.ToString("00") + ":" + sec.ToString("00");
         }
         else
         {
-            return seconds.ToString("00") + ":" + sec.ToString("00");
+            return minutes.ToString("00") + ":" + sec.ToString("00");
         }
     }
     void UpdateTxt(int sec)

@@ -435,11 +435,11 @@ public class GameDataManager : MonoBehaviour
 	/// </summary>
 	public void AddPlayCounterForTemporaryUnlockLevel(int levelID)
 	{
-		int intPerLevelPrefs = GetIntPerLevelPrefs(PrefsType.temporaryUnlockedPlayCounter, levelID.ToString(), 0);
-		intPerLevelPrefs++;
-		if (intPerLevelPrefs < ParametersFromConfig.NUMBER_OF_ROUNDS_OF_TEMPORARY_UNLOCKED_LEVEL_FOR_VIDEO)
+		int playCount = GetIntPerLevelPrefs(PrefsType.temporaryUnlockedPlayCounter, levelID.ToString(), 0);
+		playCount++;
+		if (playCount < ParametersFromConfig.NUMBER_OF_ROUNDS_OF_TEMPORARY_UNLOCKED_LEVEL_FOR_VIDEO)
 		{
-			SetIntPerLevelPrefs(PrefsType.temporaryUnlockedPlayCounter, levelID.ToString(), intPerLevelPrefs);
+			SetIntPerLevelPrefs(PrefsType.temporaryUnlockedPlayCounter, levelID.ToString(), playCount);
 		}
 		else
 		{
@@ -488,15 +488,15 @@ public class GameDataManager : MonoBehaviour
 	/// </summary>
 	public int GetCompletedLevelsCount()
 	{
-		int num = 0;
+		int completedCount = 0;
 		for (int i = 0; i < LevelManager.Instance.GetLevelInfoLength; i++)
 		{
 			if (GetIntPerLevelPrefs(PrefsType.progress, i) >= 100)
 			{
-				num++;
+				completedCount++;
 			}
 		}
-		return num;
+		return completedCount;
 	}
 
 	/// <summary>
@@ -520,15 +520,15 @@ public class GameDataManager : MonoBehaviour
 	/// </summary>
 	public int GetUnlockedLevelsCount()
 	{
-		int num = 0;
+		int unlockedCount = 0;
 		for (int i = 0; i < LevelManager.Instance.GetLevelInfoLength; i++)
 		{
 			if (IsLevelUnlocked(i))
 			{
-				num++;
+				unlockedCount++;
 			}
 		}
-		return num;
+		return unlockedCount;
 	}
 
 	/// <summary>
@@ -543,12 +543,12 @@ public class GameDataManager : MonoBehaviour
 			{
 				// "empty" is the default marker for a version that was never stored, which signals
 				// the first launch.
-				string text = GetString(PrefsType.AppVersion, "empty");
-				if (text == "empty")
+				string storedVersion = GetString(PrefsType.AppVersion, "empty");
+				if (storedVersion == "empty")
 				{
 					applicationLaunchType = ApplicationLaunchTypes.firstLaunch;
 				}
-				else if (text != Application.version)
+				else if (storedVersion != Application.version)
 				{
 					applicationLaunchType = ApplicationLaunchTypes.firstLaunchAfterUpdate;
 				}
@@ -593,16 +593,15 @@ public class GameDataManager : MonoBehaviour
 	{
 		if (!PM.CloudSave.isAvailable)
 		{
-			int @int = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt(key, val);
-			return @int;
+			return CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt(key, val);
 		}
-		int int2 = PM.CloudSave.GetInt(key, val);
+		int prefsInt = PM.CloudSave.GetInt(key, val);
 		// Extra logging for the revivals key only.
 		if (PluginsBinding.Instance.galmelorDebug && key == "revivals")
 		{
-			Debug.Log("prefsInt = " + int2 + ", CloudSave.GetInt(key,val) = " + PM.CloudSave.GetInt(key, val) + ", def val = " + val);
+			Debug.Log("prefsInt = " + prefsInt + ", CloudSave.GetInt(key,val) = " + PM.CloudSave.GetInt(key, val) + ", def val = " + val);
 		}
-		return int2;
+		return prefsInt;
 	}
 
 	public static void PlayerPrefsSetString(string key, string val, bool useCloud = true)
@@ -619,8 +618,7 @@ public class GameDataManager : MonoBehaviour
 	{
 		if (!PM.CloudSave.isAvailable)
 		{
-			string @string = CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString(key, val);
-			return @string;
+			return CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetString(key, val);
 		}
 		return PM.CloudSave.GetString(key, val);
 	}

@@ -185,7 +185,7 @@ public class MissionsBoardController : MonoBehaviour
 
 		missionFrames = new MissionFrame[MissionsManager.constMissionsCount];
 		gameOverMissionFrames = new MissionFrame[MissionsManager.constMissionsCount];
-		GameObject obj = null;
+		GameObject frameTemplate = null;
 
 		// Slot 0 uses the first child of buttonsParent directly and later slots clone it; every
 		// slot, including 0, also gets its own clone under the game-over board.
@@ -193,12 +193,12 @@ public class MissionsBoardController : MonoBehaviour
 		{
 			if( i == 0 )
 			{
-				obj = buttonsParent.GetChild( i ).gameObject;
-				missionFramesTrans[i] = obj.transform;
+				frameTemplate = buttonsParent.GetChild( i ).gameObject;
+				missionFramesTrans[i] = frameTemplate.transform;
 			}
 			else
 			{
-				GameObject instButt = Instantiate( obj ) as GameObject;
+				GameObject instButt = Instantiate( frameTemplate );
 				missionFramesTrans[i] = instButt.transform;
 				missionFramesTrans[i].SetParent( buttonsParent, false );
 				missionFramesTrans[i].localScale = Vector3.one;
@@ -218,7 +218,7 @@ public class MissionsBoardController : MonoBehaviour
 			missionFrames[i] = missionFramesTrans[i].GetComponent<MissionFrame>();
 			missionFrames[i].SetIndex( i );
 
-			GameObject gameOverInstButt = Instantiate( obj ) as GameObject;
+			GameObject gameOverInstButt = Instantiate( frameTemplate );
 			gameOverInstButt.transform.SetParent( gameOverBoardButtonsParent, false );
 			gameOverInstButt.transform.localPosition = missionFramesTrans[i].localPosition;
 			gameOverInstButt.transform.localScale = Vector3.one;

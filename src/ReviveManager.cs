@@ -253,26 +253,26 @@ public class ReviveManager : MonoBehaviour
             return false;
         }
 
-        var dateV = DateWasChanged();
+        var dateChanged = DateWasChanged();
 
-        if (dateV)
+        if (dateChanged)
         {
             // Once a new day is found, the free-hearts reminder is blocked for this session.
             canShowReminder = false;
         }
 
-        if (PluginsBinding.Instance.galmelorDebug) Debug.Log("---- CheckIfNeedToShowDailyBonus ::: return " + dateV);
+        if (PluginsBinding.Instance.galmelorDebug) Debug.Log("---- CheckIfNeedToShowDailyBonus ::: return " + dateChanged);
 
-        return dateV;
+        return dateChanged;
     }
 
     public bool CheckIfNeedToShowFreeHeartsReminder()
     {
-        var dateV = canShowReminder && FreeRevivals > 0 && !DateWasChanged() && ShowReminderAfterLaunchCount > 0;
+        var showReminder = canShowReminder && FreeRevivals > 0 && !DateWasChanged() && ShowReminderAfterLaunchCount > 0;
 
-        if (PluginsBinding.Instance.galmelorDebug) Debug.Log("---- CheckIfNeedToShowFreeHeartsReminder ::: return " + dateV + ", canShowReminder = " + canShowReminder + ", FreeRevivals = " + FreeRevivals + ", DateWasChanged() = " + DateWasChanged() + ", ShowReminderAfterLaunchCount = " + ShowReminderAfterLaunchCount);
+        if (PluginsBinding.Instance.galmelorDebug) Debug.Log("---- CheckIfNeedToShowFreeHeartsReminder ::: return " + showReminder + ", canShowReminder = " + canShowReminder + ", FreeRevivals = " + FreeRevivals + ", DateWasChanged() = " + DateWasChanged() + ", ShowReminderAfterLaunchCount = " + ShowReminderAfterLaunchCount);
 
-        return dateV;
+        return showReminder;
     }
 
     void ChangeDate()

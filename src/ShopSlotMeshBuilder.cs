@@ -22,11 +22,11 @@ public static class ShopSlotMeshBuilder
 
     static ShopSlotMeshBuilder()
     {
-        var number = Enum.GetValues(typeof(CosmeticItem.Rarity)).Length;
-        SlotBases = new Mesh[number];
-        SlotCovers = new Mesh[number];
-        LockedSlotParts = new Mesh[number];
-        UnlockedSlotParts = new Mesh[number];
+        var rarityCount = Enum.GetValues(typeof(CosmeticItem.Rarity)).Length;
+        SlotBases = new Mesh[rarityCount];
+        SlotCovers = new Mesh[rarityCount];
+        LockedSlotParts = new Mesh[rarityCount];
+        UnlockedSlotParts = new Mesh[rarityCount];
 
         RebuildMeshes();
     }
