@@ -398,30 +398,30 @@ public class AndroidStoreKitProvider : MonoBehaviour
 		{
 			UnityEngine.Debug.Log("PurchaseConsumedSuccessful " + purchase);
 		}
-		string text;
-		if (this.TryGetInappKey(purchase.productId, out text))
+		string key;
+		if (this.TryGetInappKey(purchase.productId, out key))
 		{
-			PMLogger.Log(string.Format("Product {0} consumed successfully", text));
+			PMLogger.Log(string.Format("Product {0} consumed successfully", key));
 
-			PlayerPrefs.SetInt(FastHash.GenerateFastUniqueHash(text), 1);
+			PlayerPrefs.SetInt(FastHash.GenerateFastUniqueHash(key), 1);
 
-			this.OnPurchaseSucesfull(text);
+			this.OnPurchaseSucesfull(key);
 
-			if (this.products != null && this.products.ContainsKey(text))
+			if (this.products != null && this.products.ContainsKey(key))
 			{
-				float num = (float)this.products[text].priceAmountMicros / 1000000f;
+				float price = (float)this.products[key].priceAmountMicros / 1000000f;
 				if (PlayerPrefs.GetString("PM_PUVER_ANALI_ON") == "TRUE")
 				{
-					AppsFlyerProvider.TrackVerifiedPurchaseEvent(purchase.productId, num, 1, this.products[text].priceCurrencyCode);
+					AppsFlyerProvider.TrackVerifiedPurchaseEvent(purchase.productId, price, 1, this.products[key].priceCurrencyCode);
 				}
 				else
 				{
-					AppsFlyerProvider.TrackPurchaseEvent(purchase.productId, num, 1, this.products[text].priceCurrencyCode);
+					AppsFlyerProvider.TrackPurchaseEvent(purchase.productId, price, 1, this.products[key].priceCurrencyCode);
 				}
 				if (PMLogger.DEBUG)
 				{
-					UnityEngine.Debug.Log("Tracking iaps Appflyer: " + purchase.productId + " " + num + " " + this.products[text].priceCurrencyCode);
-					UnityEngine.Debug.Log("Tracking iaps Tapjoy: " + this.products[text].ToJson() + " " + purchase.originalJson + " " + purchase.signature);
+					UnityEngine.Debug.Log("Tracking iaps Appflyer: " + purchase.productId + " " + price + " " + this.products[key].priceCurrencyCode);
+					UnityEngine.Debug.Log("Tracking iaps Tapjoy: " + this.products[key].ToJson() + " " + purchase.originalJson + " " + purchase.signature);
 				}
 			}
 		}
@@ -433,11 +433,11 @@ public class AndroidStoreKitProvider : MonoBehaviour
 
 	private void PurchaseConsumeFailed(string inapp)
 	{
-		string text;
-		if (this.TryGetInappKey(inapp, out text))
+		string key;
+		if (this.TryGetInappKey(inapp, out key))
 		{
-			PMLogger.Log(string.Format("Product {0} consumption failed", text));
-			this.OnPurchaseFail(text);
+			PMLogger.Log(string.Format("Product {0} consumption failed", key));
+			this.OnPurchaseFail(key);
 		}
 		else
 		{
@@ -528,10 +528,10 @@ public class AndroidStoreKitProvider : MonoBehaviour
 		{
 			PMLogger.Log("[AndroidStoreKitProvider] Purchase fail while buying inapp: " + inapp + " response code: " + response);
 		}
-		string text;
-		if (this.TryGetInappKey(inapp, out text))
+		string key;
+		if (this.TryGetInappKey(inapp, out key))
 		{
-			this.OnPurchaseFail(text);
+			this.OnPurchaseFail(key);
 		}
 		else
 		{
@@ -562,13 +562,13 @@ public class AndroidStoreKitProvider : MonoBehaviour
 		int i = 0;
 		while (i != googleProducts.Count)
 		{
-			string item;
-			if (this.TryGetInappKey(googleProducts[i].productId, out item))
+			string key;
+			if (this.TryGetInappKey(googleProducts[i].productId, out key))
 			{
 				UnityEngine.Debug.Log("RecivedProductList productIdentifier=" + googleProducts[i].productId);
 				UnityEngine.Debug.Log("RecivedProductList title=" + googleProducts[i].title);
 
-				this.products.Add(item, googleProducts[i]);
+				this.products.Add(key, googleProducts[i]);
 			}
 			i++;
 		}
@@ -624,11 +624,11 @@ public class AndroidStoreKitProvider : MonoBehaviour
 			{
 				PlayerPrefs.SetString("PM_PUVER_ON", "FALSE");
 			}
-			GameObject gameObject = new GameObject("PreIAPPopup", new Type[]
+			GameObject prePopupObject = new GameObject("PreIAPPopup", new Type[]
 			{
 				typeof(PreIAPPopup)
 			});
-			this.prePopup = (PreIAPPopup)gameObject.GetComponent(typeof(PreIAPPopup));
+			this.prePopup = (PreIAPPopup)prePopupObject.GetComponent(typeof(PreIAPPopup));
 			this.prePopup.Initialize(base.transform);
 			this.prePopup.DisableAllTouchesEvent += new AdAction(this.OnDisableAllTouches);
 			this.prePopup.EnableAllTouchesEvent += new AdAction(this.OnEnableAllTouches);
@@ -661,17 +661,17 @@ public class AndroidStoreKitProvider : MonoBehaviour
 
 		for (int i = 0; i != keys.Length; i++)
 		{
-			string text;
-			if (!this.TryGetInapp(keys[i], out text))
+			string inapp;
+			if (!this.TryGetInapp(keys[i], out inapp))
 			{
 				return;
 			}
-			this.inapps[i] = text;
+			this.inapps[i] = inapp;
 		}
 
 		UnityEngine.Debug.Log("ABBA REAL INAPPS");
-		foreach (String key in this.inapps)
-			UnityEngine.Debug.Log(key.ToString());
+		foreach (String inapp in this.inapps)
+			UnityEngine.Debug.Log(inapp.ToString());
 
 
 		UnityEngine.Debug.Log("ABBA AndroidIABProvider InitInapps");
@@ -726,8 +726,8 @@ public class AndroidStoreKitProvider : MonoBehaviour
 	}
 	public void BuyInapp(string key, bool isConsumable)
 	{
-		string text;
-		if (this.TryGetInapp(key, out text) && !this.purchaseInProgress)
+		string inapp;
+		if (this.TryGetInapp(key, out inapp) && !this.purchaseInProgress)
 		{
 			this.purchaseInProgress = true;
 			if (PMLogger.DEBUG)
@@ -736,7 +736,7 @@ public class AndroidStoreKitProvider : MonoBehaviour
 			}
 
 			if (isConsumable)
-				productoToConsume = text;
+				productoToConsume = inapp;
 
 
 			if (this.prePopup != null && this.prePopup.ShouldBeUsed && this.products != null && this.products.ContainsKey(key))
@@ -745,11 +745,11 @@ public class AndroidStoreKitProvider : MonoBehaviour
 				{
 					PMLogger.Log("PREPOPUP BUY INAPP");
 				}
-				this.prePopup.ShowPopup(text, this.products[key].title, this.products[key].description, this.products[key].priceCurrencyCode);
+				this.prePopup.ShowPopup(inapp, this.products[key].title, this.products[key].description, this.products[key].priceCurrencyCode);
 			}
 			else
 			{
-				GoogleIAB.purchaseProduct(text);
+				GoogleIAB.purchaseProduct(inapp);
 			}
 		}
 	}
@@ -799,14 +799,14 @@ public class AndroidStoreKitProvider : MonoBehaviour
 
 	public void ConsumeIAP(string key)
 	{
-		string text;
-		if (this.TryGetInapp(key, out text))
+		string inapp;
+		if (this.TryGetInapp(key, out inapp))
 		{
 			if (PMLogger.DEBUG)
 			{
-				PMLogger.Log("TRY CONSUME INAPP - value: " + text + ", key: " + key, this);
+				PMLogger.Log("TRY CONSUME INAPP - value: " + inapp + ", key: " + key, this);
 			}
-			GoogleIAB.consumeProduct(text);
+			GoogleIAB.consumeProduct(inapp);
 		}
 	}
 
@@ -944,8 +944,8 @@ public class AndroidStoreKitProvider : MonoBehaviour
 			{
 				PMLogger.Log("DisplayAppInStore Show Appstore in Appstore ;)");
 			}
-			string text = WWW.EscapeURL("utm_source=" + affiliateId + "&utm_campaign=" + campaignId);
-			Application.OpenURL("market://details?id=" + appId + "&referrer=" + text);
+			string referrer = WWW.EscapeURL("utm_source=" + affiliateId + "&utm_campaign=" + campaignId);
+			Application.OpenURL("market://details?id=" + appId + "&referrer=" + referrer);
 		}
 	}
 

@@ -70,8 +70,7 @@ public class DetectAndroidPerformance
     {
         // Slow means under 1536 MB of RAM or an Android SDK level below 18; either one drops the
         // target to 30 fps.
-        bool slow = (RAM < 1536 || GetSDKLevel() < 18);
-        return slow;
+        return RAM < 1536 || GetSDKLevel() < 18;
     }
 
     private int GetSDKLevel()
@@ -80,8 +79,7 @@ public class DetectAndroidPerformance
         // Android.
         var clazz = AndroidJNI.FindClass("android/os/Build$VERSION");
         var fieldID = AndroidJNI.GetStaticFieldID(clazz, "SDK_INT", "I");
-        var sdkLevel = AndroidJNI.GetStaticIntField(clazz, fieldID);
-        return sdkLevel;
+        return AndroidJNI.GetStaticIntField(clazz, fieldID);
     }
 
     #endregion

@@ -32,11 +32,11 @@ public class DiamondOnPath : MonoBehaviour
 
 		// All child renderers share the first instanced material so one colour fade covers the
 		// whole diamond.
-		foreach (var item in GetComponentsInChildren<MeshRenderer>()) {
+		foreach (var meshRenderer in GetComponentsInChildren<MeshRenderer>()) {
 			if (mat == null)
-				mat = item.material;
+				mat = meshRenderer.material;
 			else
-				item.material = mat;
+				meshRenderer.material = mat;
 		}
 
 		c1 = mat.color;

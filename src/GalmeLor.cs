@@ -25,20 +25,20 @@ public class GalmeLor : MonoBehaviour
 	
 	/// <summary>
 	/// Atan2(x, y) measures each angle from the +y axis; the difference is negated, converted to
-	/// degrees and wrapped into -180..180. For v0 = (0,1) and v1 = (1,0): 0 and pi/2, so f = -90.
+	/// degrees and wrapped into -180..180. For v0 = (0,1) and v1 = (1,0): 0 and pi/2, so angle = -90.
 	/// </summary>
 	public float GetVectorsAngle2D(Vector2 v0, Vector2 v1)
 	{
-		float v0OA = Mathf.Atan2(v0.x, v0.y);
-		float v1OA = Mathf.Atan2(v1.x, v1.y);
+		float v0Angle = Mathf.Atan2(v0.x, v0.y);
+		float v1Angle = Mathf.Atan2(v1.x, v1.y);
 		
-		float f = (v1OA - v0OA) * -Mathf.Rad2Deg;
-		if (f > 180)
-			return f - 360;
+		float angle = (v1Angle - v0Angle) * -Mathf.Rad2Deg;
+		if (angle > 180)
+			return angle - 360;
 		else
-			if (f < -180)
-				return f + 360;
-		return f;
+			if (angle < -180)
+				return angle + 360;
+		return angle;
 	}
 	
 	public static Coroutine WaitForRealSeconds(MonoBehaviour behaviour, float seconds)

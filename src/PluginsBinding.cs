@@ -248,7 +248,7 @@ public class PluginsBinding : MonoBehaviour
 		Invoke("InitializeInapps", 3);
 	}
 	
-	private void HandleLevelLoadingStart( int i1 )
+	private void HandleLevelLoadingStart( int levelID )
 	{
 		if(PluginManager.IsPluginManagerReady)
 			PluginManager.SetGameState( PMGameState.gameplay );
@@ -338,7 +338,7 @@ public class PluginsBinding : MonoBehaviour
 	/// <summary>
 	/// Overload for the plugin event, which passes a value that is not used.
 	/// </summary>
-	void VideoWatchedWithSuccess(int val)
+	void VideoWatchedWithSuccess(int points)
 	{
 		VideoWatchedWithSuccess();
 	}
@@ -601,11 +601,11 @@ public class PluginsBinding : MonoBehaviour
 	/// <summary>
 	/// An id that is not in inAppId grants nothing, but the waiting screen is still hidden.
 	/// </summary>
-	private void PurchaseSuccessful(string obj, bool isRestored)
+	private void PurchaseSuccessful(string productId, bool isRestored)
 	{
 		for (int i = 0; i < inAppId.Length; i++)
 		{
-			if (obj.Equals(inAppId[i]))
+			if (productId.Equals(inAppId[i]))
 			{
 				SuccessfulBuyProduct((ProductName)i);
 				break;
@@ -730,13 +730,13 @@ public class PluginsBinding : MonoBehaviour
 	/// <summary>
 	/// The failure popup is shown even when the id is unknown.
 	/// </summary>
-	private void PurchaseFailed(string obj)
+	private void PurchaseFailed(string productId)
 	{
 		PluginManager.ShowPopup(Translator.GetValidatedString("PurchaseFail"), Translator.GetValidatedString("TryAgainLater"), Translator.GetValidatedString("Ok"));
 		
 		for (int i = 0; i < inAppId.Length; i++)
 		{
-			if (obj.Equals(inAppId[i]))
+			if (productId.Equals(inAppId[i]))
 			{
 				FailedBuyProduct((ProductName)i);
 				break;
@@ -1176,14 +1176,14 @@ public class PluginsBinding : MonoBehaviour
         CacheGameEndAd();
     }
 	
-	void InterstitialDisplayedCallback(string value)
+	void InterstitialDisplayedCallback(string provider)
 	{
 		IncreaseCounterInterstitial();
 		CMPInfocCalls.Ads(CMPInfocCalls.AdsScene.end_of_level, CMPInfocCalls.AdsType.interstitial, CMPInfocCalls.AdsAction.succes_show, true, adsInterstitialCounter);
 		AudioListener.volume = 1f;
 	}
 	
-	void InterstitialClickedCallback(string value)
+	void InterstitialClickedCallback(string provider)
 	{
 		CMPInfocCalls.Ads(CMPInfocCalls.AdsScene.end_of_level, CMPInfocCalls.AdsType.interstitial, CMPInfocCalls.AdsAction.click_add, true, adsInterstitialCounter);
 		AudioListener.volume = 1f;
@@ -1274,36 +1274,36 @@ public class PluginsBinding : MonoBehaviour
 	/// </summary>
 	public string GetInAppFormattedPrice(ProductName product)
 	{
-		string s = String.Empty;
+		string price = String.Empty;
 
 		if (Application.isEditor)
 		{
 			if ((int)product < debugPricesForEditor.Length)
 			{
-				s = debugPricesForEditor[(int)product];
+				price = debugPricesForEditor[(int)product];
 			}
 			else
 			{
-				s = string.Empty;
+				price = string.Empty;
 			}
-			return s;
+			return price;
 		}
 		
 		if (PluginManager.IsPluginManagerReady && inappsInitialized)
 		{
 			if ((int) product < inAppId.Length)
 			{
-				s = PluginManager.GetInappFormattedPrice(inAppId[(int) product]);
+				price = PluginManager.GetInappFormattedPrice(inAppId[(int) product]);
 			}
 			else
 			{
-				s = "-";
+				price = "-";
 			}
 		}
 
-		Debug.Log("GetInAppFormattedPrice: product = " + product + ", price = " + s + ", inappsInitialized = " + inappsInitialized);
+		Debug.Log("GetInAppFormattedPrice: product = " + product + ", price = " + price + ", inappsInitialized = " + inappsInitialized);
 		
-		return s;
+		return price;
 	}
 	#endregion
 
